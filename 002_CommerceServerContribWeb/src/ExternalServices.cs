@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection;
+using CommerceServerContrib.CrossTier.Entities;
+using CommerceServerContrib.CrossTier.Helpers;
+using CommerceServerContrib.CrossTier.Interfaces;
+using CommerceServerContrib.CrossTier.Interfaces.Controllers;
+using CommerceServer.Foundation.RequestTemplates;
+using Microsoft.Practices.Unity.Configuration;
+
+namespace CommerceServerContrib.Web
+{
+    /// <summary>
+    /// Provides helper methods for working with the external services.
+    /// </summary>
+    public static class ExternalServices
+    {
+        /// <summary>
+        /// Gets the external services registered in the Unity Configuration.
+        /// </summary>
+        /// <returns>A dictionary containing the list of services.</returns>
+        public static List<ControllerInstance> GetServices()
+        {
+            UnityConfigurationSection section = UnityHelper.GetUnityConfigurationSection();
+            List<ControllerInstance> serviceList = new List<ControllerInstance>();
+            foreach (ContainerElement containerConfig in section.Containers)
+            {
+                foreach (RegisterElement registration in containerConfig.Registrations)
+                {
+                    Type t = Type.GetType(registration.TypeName);
+                    if (t.IsInterface)
+                    {
+                        Object[] implementInterfaces = t.FindInterfaces((TypeFilter)InterfaceFilter, typeof(IBaseController).ToString());
+                        if (implementInterfaces.Length > 0)
+                        {
+                            object obj = PresentationServiceLocator.Current.GetImplementation(t);
+                            IBaseController service = obj as IBaseController;
+                            if (service != null)
+                            {
+                                string serviceGroupId = service.GroupId;
+                                ServiceAdapterResponse<ClientRequestTemplateCollection>  clientRequestTemplateCollectionMessage =   service.TemplateController.GetAvailableTemplates(serviceGroupId);
+
+                                ClientRequestTemplateCollection clientRequestTemplateCollection = clientRequestTemplateCollectionMessage.Value;
+                                    
+                                if (clientRequestTemplateCollection != null && clientRequestTemplateCollection.Count > 0)
+                                {
+                                    ControllerInstance ControllerInstance = new ControllerInstance();
+                                    ControllerInstance.Id = t.FullName;
+                                    ControllerInstance.GroupId = serviceGroupId;
+                                    ControllerInstance.FriendlyName = service.DisplayName;
+                                    ControllerInstance.TypeReference = t;
+                                    ControllerInstance.Methods = clientRequestTemplateCollection;
+                                    serviceList.Add(ControllerInstance);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            return serviceList;
+        }
+
+        private static bool InterfaceFilter(Type typeObj, Object criteriaObj)
+        {
+            if (typeObj.ToString() == criteriaObj.ToString())
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+    }
+}
