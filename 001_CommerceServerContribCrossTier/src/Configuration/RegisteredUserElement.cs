@@ -9,7 +9,6 @@
 using System.Configuration;
 using System.ComponentModel;
 using System.Diagnostics;
-using CommerceServer.Foundation.Configuration;
 using CommerceServerContrib.CrossTier.Helpers;
 
 namespace CommerceServerContrib.CrossTier.Configuration
@@ -28,7 +27,7 @@ namespace CommerceServerContrib.CrossTier.Configuration
         internal const string CookieNameDefaultValue = "__CLRegisteredUser";
         internal const string NonSecuredCookieNameDefaultValue = "__CLRegisteredUserHttp";
         internal const string RememberMeCookieNameDefaultValue = "__CLRememberMe";
-        internal const UserCookieSslMode SslModeDefaultValue = UserCookieSslMode.Disabled;
+        internal const UserCookieSslMode SslModeDefaultValue = UserCookieSslMode.Flexible;
         internal const bool ValidateIdentityDefaultValue = true;
         /// <summary>
         /// These names are shared by the ConfigurationProperty declarations and the indexer reads;
@@ -147,15 +146,14 @@ namespace CommerceServerContrib.CrossTier.Configuration
         /// The enumeration used to determine on which channel (SSL vs. non-SSL) the registered user
         /// cookie is written.
         /// </summary>
-        [TypeConverter(typeof (CommerceCookieSslModeTypeConverter))]
         [ConfigurationProperty(SslModeAttribute, IsRequired = false, DefaultValue = SslModeDefaultValue)]
         public UserCookieSslMode SslMode
         {
             get
             {
-                // CommerceCookieSslModeTypeConverter turns the attribute text into the enum; when
-                // the attribute is absent the value is Disabled, so the unboxing cast always
-                // receives a UserCookieSslMode.
+                // The default enum conversion turns the attribute text into the enum; when the
+                // attribute is absent the value is Flexible, so the unboxing cast always receives a
+                // UserCookieSslMode.
                 return (UserCookieSslMode)base[SslModeAttribute];
             }
             set

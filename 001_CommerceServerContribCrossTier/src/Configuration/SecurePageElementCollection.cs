@@ -20,6 +20,29 @@ namespace CommerceServerContrib.CrossTier.Configuration
     [DebuggerNonUserCode]
     public class SecurePageElementCollection : BasePresentationElementCollection
     {
+        private const string RequireSslAttribute = "requireSsl";
+        private const string SslOffloadPortAttribute = "sslOffloadPort";
+
+        /// <summary>
+        /// Whether the secure pages require a secure connection.
+        /// </summary>
+        [ConfigurationProperty( RequireSslAttribute, IsRequired = false, DefaultValue = false )]
+        public bool RequireSsl
+        {
+            get { return (bool)base[ RequireSslAttribute ]; }
+            set { base[ RequireSslAttribute ] = value; }
+        }
+
+        /// <summary>
+        /// The port on which an SSL offloader forwards secure requests; 0 for none.
+        /// </summary>
+        [ConfigurationProperty( SslOffloadPortAttribute, IsRequired = false, DefaultValue = 0 )]
+        public int SslOffloadPort
+        {
+            get { return (int)base[ SslOffloadPortAttribute ]; }
+            set { base[ SslOffloadPortAttribute ] = value; }
+        }
+
         /// <summary>
         /// Provides the type enumeration of the configuration collection.
         /// </summary>

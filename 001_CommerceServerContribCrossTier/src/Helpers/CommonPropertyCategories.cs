@@ -7,10 +7,10 @@ namespace CommerceServerContrib.CrossTier.Helpers
         CommerceLive = 0,
 
         /// <summary> Advanced category for CS developers </summary>
-        AdvancedCS = 1,
+        Advanced = 1,
 
         /// <summary> Default request paramater category </summary>
-        RequestParameters,
+        RequestTemplateInformation,
 
         /// <summary> Appearance category </summary>
         AppearanceCS,

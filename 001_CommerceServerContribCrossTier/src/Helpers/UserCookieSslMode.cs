@@ -4,12 +4,12 @@ namespace CommerceServerContrib.CrossTier.Helpers
     public enum UserCookieSslMode
     {
         /// <summary> Always issue SSL cookies. </summary>
-        Enabled = 0,
+        Force = 0,
 
         /// <summary> Always issue non-SSL cookies. </summary>
-        Disabled,
+        Flexible,
 
         /// <summary> Mixed mode. Issues an SSL cookie for pages with addresses beginning with 'https', and non-SSL cookie for all other pages. </summary>
-        Mixed,
+        Dual,
     }
 }

@@ -1,0 +1,6 @@
+namespace CommerceServerContrib.CrossTier.Interfaces.Controllers
+{
+    public interface IMarketingController : IBaseController
+    {
+    }
+}
