@@ -55,7 +55,7 @@ namespace CommerceServerContrib.CrossTier.Providers
             }
             else
             {
-                key.Append("_" + CultureInfo.CurrentCulture);
+                key.Append("_" + CultureInfo.CurrentCulture.Name.ToLower(CultureInfo.InvariantCulture));
             }
 
             // Return
