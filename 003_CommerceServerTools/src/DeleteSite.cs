@@ -59,7 +59,7 @@ namespace CommerceServerTools
 			}
 			// An empty line ends the loop. A non-numeric entry throws FormatException and shows
 			// the list again.
-			while(SiteSelection != "")
+			while(!string.IsNullOrEmpty(SiteSelection))
 			{
 				try
 				{
@@ -79,7 +79,7 @@ namespace CommerceServerTools
 					Console.WriteLine(exp.Message);
 					}
 				}
-				catch(FormatException)
+				catch(Exception exp) when (exp is FormatException || exp is OverflowException)
 				{
 						Console.WriteLine("\n(" + SiteSelection + ") does not correspond to a Commerce Site\n");
 						DeleteSite.Displaysites();
