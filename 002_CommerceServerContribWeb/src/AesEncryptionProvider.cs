@@ -10,7 +10,7 @@ namespace CommerceServerContrib.Web
     using CommerceServerContrib.CrossTier.Exceptions;
     using CommerceServerContrib.CrossTier.Interfaces;
     using CommerceServerContrib.Web.Helpers;
-    using CLResources = global::CommerceServerContrib.CrossTier.Resources.ClientFrameworkResources;
+    using CLResources = global::CommerceServerContrib.Web.ClientFrameworkResources;
 
     /// <summary>
     /// Provides Aes encrypting and decrypting capabilities to be used by <see cref="EncryptionHelper"/>.

@@ -4,16 +4,13 @@ namespace CommerceServerContrib.Web
     using System.Linq;
     using System.Web.UI;
     using CommerceServer.Foundation;
-    using CommerceServer.Foundation.CatalogService;
     using CommerceServer.Foundation.RequestTemplates;
-    using CommerceServer.Foundation.RulesService;
     using CommerceServerContrib.CrossTier;
-    using CommerceServerContrib.CrossTier.Controllers;
     using CommerceServerContrib.CrossTier.Diagnostics;
     using CommerceServerContrib.CrossTier.Exceptions;
     using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
     using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
-    using CLResources = global::CommerceServerContrib.CrossTier.Resources.ClientFrameworkResources;
+    using CLResources = global::CommerceServerContrib.Web.ClientFrameworkResources;
 
     /// <summary>
     /// Custom Exception Manager provides additional logging and error handling for CommerceLive.

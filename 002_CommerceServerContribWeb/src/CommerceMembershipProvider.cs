@@ -141,7 +141,7 @@ namespace CommerceServerContrib.Web
                 CLEventLog.ClientFrameworkSource.WriteException(ex);
 
                 throw new MembershipPasswordException(
-                    ClientFrameworkResources.MembershipProvider_MembershipSettingNotEnabled);
+                    ClientFrameworkResources.MembershipProvider_MembershipUserCouldNotBeValidated);
             }
 
             return newPassword;

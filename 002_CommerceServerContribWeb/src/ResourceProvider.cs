@@ -111,7 +111,7 @@ namespace CommerceServerContrib.Web
                         }
                     }
 
-                    if (!dictionary.ContainsKey(key) && !string.IsNullOrEmpty(cultureInfo.Parent.Name))
+                    if (!dictionary.ContainsKey(key) && !string.IsNullOrEmpty(cultureInfo.Name))
                     {
                         return this.GetResource(location, key, cultureInfo.Parent);
                     }

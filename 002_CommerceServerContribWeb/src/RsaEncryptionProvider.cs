@@ -9,7 +9,7 @@ namespace CommerceServerContrib.Web
     using CommerceServerContrib.CrossTier.Interfaces;
     using CommerceServerContrib.Web;
     using CommerceServerContrib.Web.Helpers;
-    using CLResources = global::CommerceServerContrib.CrossTier.Resources.ClientFrameworkResources;
+    using CLResources = global::CommerceServerContrib.Web.ClientFrameworkResources;
 
     /// <summary>
     /// Provides RSA encrypting and decrypting capabilities to be used by <see cref="EncryptionHelper"/>.

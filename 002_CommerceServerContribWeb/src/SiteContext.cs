@@ -353,7 +353,7 @@ namespace CommerceServerContrib.Web
                 {
                     // Passing false forbids mapping into another application, so such a path
                     // raises HttpException, which is handled below.
-                    physicalPath = CurrentContext.Request.MapPath(path, CurrentContext.Request.ApplicationPath, false);
+                    physicalPath = CurrentContext.Request.MapPath(path.Replace('\\', '/'), CurrentContext.Request.ApplicationPath, false);
                 }
                 else
                 {

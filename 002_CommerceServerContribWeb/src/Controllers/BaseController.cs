@@ -142,7 +142,7 @@ namespace CommerceServerContrib.Web.Controllers
         /// </returns>
         public virtual ServiceAdapterResponse<object> ProcessRequest()
         {
-            CommerceParameterChecker.CheckForNullOrEmptyProperty(this.QueryId, this, "QueryId");
+            ParameterChecker.CheckForNullOrEmptyProperty(this.QueryId, this, "QueryId");
             IServiceAdapter serviceAdapter = PresentationTypeLoader.ServiceAdapter;
 
             // response

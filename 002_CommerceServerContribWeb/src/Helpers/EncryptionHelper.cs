@@ -11,7 +11,7 @@ namespace CommerceServerContrib.Web.Helpers
     using CommerceServerContrib.CrossTier.Exceptions;
     using CommerceServerContrib.CrossTier.Interfaces;
     using Microsoft.Win32;
-    using CLResources = global::CommerceServerContrib.CrossTier.Resources.ClientFrameworkResources;
+    using CLResources = global::CommerceServerContrib.Web.ClientFrameworkResources;
 
     /// <summary>
     /// Provides functionality to encrypt and decrypt values.
@@ -153,7 +153,12 @@ namespace CommerceServerContrib.Web.Helpers
         /// <returns>The encryption provider.</returns>
         private static IEncryptionProvider GetProvider(out Dictionary<string, string> keys, string encryptionKeyName)
         {
-            EncryptionProvider provider = PresentationServiceLocator.Current.BrandContext.EncryptionProviders[encryptionKeyName];
+            EncryptionProvider provider;
+            if (!PresentationServiceLocator.Current.BrandContext.EncryptionProviders.TryGetValue(encryptionKeyName, out provider))
+            {
+                throw new MissingFieldException("encryptionKeys", encryptionKeyName);
+            }
+
             string encryptionProviderType = provider.EncryptionProviderType;
 
             keys = provider.EncryptionKeys.Values.ToDictionary(x => x.Name.ToLowerInvariant(), x => x.Value);
