@@ -34,7 +34,7 @@ namespace ImportInventory
 
             ImportInventoryCatalog(catalogContext.InventoryContext, args[1]);
 
-            Console.WriteLine("Finished importing inventory catalog...");
+            Console.WriteLine(Environment.ExitCode == 0 ? "Finished importing inventory catalog..." : "Inventory import failed.");
             
         }
 
@@ -73,6 +73,7 @@ namespace ImportInventory
             // here.
             if (importProgress.Status == CatalogOperationsStatus.Failed)
             {
+                Environment.ExitCode = 1;
                 foreach (var err in importProgress.Errors)
                 {
                     Console.WriteLine(string.Format("Line number: {0} Error message: {1}", err.LineNumber, err.Message));

@@ -1,3 +1,6 @@
+// The tests share the stand-in data folder (COMMERCESERVER_DATA) and the hosted example site: run them one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CommerceServerContrib.Tests
 {
     using System;
