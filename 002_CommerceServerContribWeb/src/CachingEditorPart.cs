@@ -23,6 +23,7 @@ using CommerceServer.Foundation;
 using CommerceServerContrib.CrossTier.Entities;
 using CommerceServerContrib.CrossTier.Helpers;
 using CommerceServerContrib.CrossTier.Interfaces;
+using QueryStringParameter = CommerceServerContrib.CrossTier.Entities.QueryStringParameter;
 
 namespace CommerceServerContrib.Web
 {
@@ -424,7 +425,7 @@ namespace CommerceServerContrib.Web
                     // The dictionary key becomes the item value, which AddClick stores as the
                     // ParameterSelection Id, while the localized description becomes the visible
                     // text.
-                    foreach (var item in queryParams) _ddlQueryStringList.Items.Add(new ListItem(item.Value.LocalizedDescriptions[cultureCode], item.Key));
+                    foreach (var item in queryParams) _ddlQueryStringList.Items.Add(new ListItem(item.Value.LocalizedDescriptions.ContainsKey(cultureCode) ? item.Value.LocalizedDescriptions[cultureCode] : item.Value.LocalizedDescriptions["*"], item.Key));
 
                     _outerTable.Rows.Add(UIHelper.CreateControlRow(new System.Collections.ObjectModel.Collection<Control> { _ddlQueryStringList, _btnQueryStringListAdd }, string.Empty));
 

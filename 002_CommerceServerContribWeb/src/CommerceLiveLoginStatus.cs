@@ -30,7 +30,9 @@ namespace CommerceServerContrib.Web
             }
 
             Type loginStatusType = typeof(LoginStatus);
-            loginStatusType.InvokeMember("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, null, this, new object[] { isLoggedin }, CultureInfo.CurrentCulture);
+            // Mono's LoginStatus has no LoggedIn: it follows the request's forms identity itself.
+            if (loginStatusType.GetProperty("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+                loginStatusType.InvokeMember("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, null, this, new object[] { isLoggedin }, CultureInfo.CurrentCulture);
         }
 
         /// <summary>OnLoggedOut</summary>

@@ -46,7 +46,7 @@ namespace CommerceServerContrib.Web
             if (!string.IsNullOrEmpty(e.Script.Path) && !CdnHelper.IsAbsoluteUrl(e.Script.Path))
             {
                 // Make sure this is CDN-enabled.
-                string cdnUrl = CdnHelper.CdnUrl(e.Script.Path, CdnArea.ScriptCDN);
+                string cdnUrl = CdnHelper.CdnUrl(e.Script.Path.TrimStart('~'), CdnArea.ScriptCDN);
                 e.Script.Path = cdnUrl;
             }
         }

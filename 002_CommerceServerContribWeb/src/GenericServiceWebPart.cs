@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using CommerceServer.Foundation.RequestTemplates;
 
-using CommerceServerContrib.CrossTier.Attributes;
 using CommerceServerContrib.CrossTier.Entities;
 using CommerceServerContrib.CrossTier.Exceptions;
 using CommerceServerContrib.CrossTier.Helpers;
@@ -331,7 +330,7 @@ namespace CommerceServerContrib.Web
 						if (!String.IsNullOrEmpty(XsltUri))
 						{
 							// This part may also have a specific XSLT that should be processed, take the file name of the XSLT only (w/o extension) first.
-							int startPos = XsltUri.LastIndexOf("\\", StringComparison.OrdinalIgnoreCase) + 1;
+							int startPos = XsltUri.LastIndexOfAny(new[] { '\\', '/' }) + 1;
 							int endPos = XsltUri.LastIndexOf(".", StringComparison.OrdinalIgnoreCase);
 							string xsltPart = XsltUri.Substring(startPos, (endPos - startPos));
 
@@ -490,7 +489,7 @@ namespace CommerceServerContrib.Web
 		/// <param name="mode">The render mode.</param>
 		protected virtual void DecideRequestType(RequestTemplateParameterCollection parameters, RenderModes mode)
 		{
-			if (mode == RenderModes.Xml)
+			if (mode == RenderModes.Xslt)
 			{
 				_controllerInstance.QueueRequest(this.RequestTemplateId, parameters);
 			}
@@ -509,7 +508,7 @@ namespace CommerceServerContrib.Web
 		[Obsolete("Please use GetRenderExtensionObjects(RenderModes mode) instead, GetServiceResponse() will be removed in the next version.")]
 		protected virtual List<XDocument> GetServiceResponse()
 		{
-			return GetServiceResponse(RenderModes.Xml) as List<XDocument>;
+			return GetServiceResponse(RenderModes.Xslt) as List<XDocument>;
 		}
 
 		/// <summary>
@@ -533,7 +532,7 @@ namespace CommerceServerContrib.Web
 					CommerceLiveExceptionManager.HandleServiceAdapterErrors(serviceResponse, true);
 				}
 
-				if (mode == RenderModes.Xml)
+				if (mode == RenderModes.Xslt)
 				{
 					if (!String.IsNullOrEmpty(data))
 					{
@@ -631,7 +630,7 @@ namespace CommerceServerContrib.Web
 				if (param != null)
 				{
 					// add the sort parameter values
-					if (param.ConfigurationType == SortConfiguration.StaticSort)
+					if (param.ConfigurationType == SortConfiguration.Static)
 					{
 						RequestTemplateParameter rtm = new RequestTemplateParameter
 						{
@@ -640,7 +639,7 @@ namespace CommerceServerContrib.Web
 						};
 						parameters.Add(rtm);
 					}
-					else if (param.ConfigurationType == SortConfiguration.QueryStringSort)
+					else if (param.ConfigurationType == SortConfiguration.Dynamic)
 					{
 						string parameterIdVariable = GetQueryStringValue(param.ParameterIdQueryString);
 						string parameterOrderVariable = GetQueryStringValue(param.OrderQueryString);
@@ -658,7 +657,7 @@ namespace CommerceServerContrib.Web
 							}
 							catch (ArgumentException argExc)
 							{
-								CommerceServer.Foundation.CLTrace.Error(CommerceServer.Foundation.CLTraceSource.FRAMEWORK_SOURCE, ClientFrameworkResources.InvalidSortOrder);
+								CommerceServer.Foundation.CLTrace.Error(CommerceServer.Foundation.CLTraceSource.FrameworkSource, ClientFrameworkResources.InvalidSortOrder);
 								CommerceLiveExceptionManager.HandleException(argExc);
 							}
 						}

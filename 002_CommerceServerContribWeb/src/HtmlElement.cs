@@ -20,6 +20,25 @@ namespace CommerceServerContrib.Web
     /// </summary>
     public abstract class HtmlElement
     {
+        /// <summary>
+        /// Element tag names.
+        /// </summary>
+        public static class ElementType
+        {
+            public const string img = "img";
+            public const string script = "script";
+        }
+
+        /// <summary>
+        /// Attribute names.
+        /// </summary>
+        public static class Attribute
+        {
+            public const string @class = "class";
+            public const string src = "src";
+            public const string type = "type";
+        }
+
         #region Private Members
 
         /// <summary>

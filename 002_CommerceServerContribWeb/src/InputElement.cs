@@ -17,7 +17,7 @@ namespace CommerceServerContrib.Web
         /// Gets or sets the element's type attribute.
         /// </summary>
         /// <value>Element type attribute.</value>
-        public string ElementType
+        public new string ElementType
         {
             get
             {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Web.UI.WebControls;
 using CommerceServerContrib.CrossTier.Interfaces;
 using CommerceServerContrib.CrossTier.Entities;
+using QueryStringParameter = CommerceServerContrib.CrossTier.Entities.QueryStringParameter;
 
 namespace CommerceServerContrib.Web
 {

@@ -40,6 +40,13 @@ namespace CommerceServerContrib.Web
             {
                 return;
             }
+
+            foreach (SiteSettingsResponse setting in siteKeyForQstrKeys)
+            {
+                QueryStringParameter parameter = new QueryStringParameter { Key = setting.Key, QueryParameterKey = setting.Value };
+                parameter.LocalizedDescriptions["*"] = setting.Key;
+                QueryStringParameterDictionary[setting.Key] = parameter;
+            }
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ using CommerceServerContrib.CrossTier.Helpers;
 using CommerceServerContrib.CrossTier.Interfaces;
 using CommerceServerContrib.CrossTier.Interfaces.Controllers;
 using Encoder = Microsoft.Security.Application.Encoder;
+using QueryStringParameter = CommerceServerContrib.CrossTier.Entities.QueryStringParameter;
 
 namespace CommerceServerContrib.Web
 {

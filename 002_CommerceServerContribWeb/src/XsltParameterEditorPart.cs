@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using CommerceServer.Foundation.Navigation;
 using CommerceServerContrib.CrossTier.Entities;
 using CommerceServerContrib.CrossTier.Helpers;
 using CommerceServerContrib.CrossTier.Interfaces;

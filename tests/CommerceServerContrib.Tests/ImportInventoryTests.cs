@@ -7,7 +7,6 @@ namespace CommerceServerContrib.Tests
 
     // Runs ImportInventory's Main (internal) with the stand-in data folder in a temp directory. The data folder,
     // the console and the exit code are process-wide, so these tests share one collection.
-    [Collection("COMMERCESERVER_DATA")]
     public class ImportInventoryTests : IDisposable
     {
         private const string Store = "<Inventory>\n  <InventoryCatalog name=\"Main\"><Sku productId=\"OLD\" onHand=\"1\" /></InventoryCatalog>\n  <InventoryCatalog name=\"Other\"><Sku productId=\"KEEP\" onHand=\"2\" /></InventoryCatalog>\n</Inventory>";
