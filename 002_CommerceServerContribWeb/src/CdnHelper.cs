@@ -233,7 +233,7 @@ namespace CommerceServerContrib.Web
 
         internal static string BlankSitePath()
         {
-            string cdnEmptyUrl = PresentationServiceLocator.Current.SiteSettingProvider.GetFromWebSetting("EmptyStyleLocation");
+            string cdnEmptyUrl = PresentationServiceLocator.Current.SiteSettingProvider.GetFromWebSetting("EmptyLocation");
             if (!String.IsNullOrEmpty(cdnEmptyUrl))
             {
                 return AdjustUrlScheme(cdnEmptyUrl);

@@ -165,7 +165,7 @@ namespace CommerceServerContrib.Web {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Catalog Controller.
+        ///   Looks up a localized string similar to Marketing Controller.
         /// </summary>
         internal static string MarketingController_DisplayName {
             get {

@@ -109,7 +109,7 @@ namespace CommerceServerContrib.Web
                         ClientFrameworkResources.MembershipProvider_MembershipUserCouldNotBeValidated);
 
                     throw new MembershipPasswordException(
-                       ClientFrameworkResources.MembershipProvider_MembershipSettingNotEnabled);
+                       ClientFrameworkResources.MembershipProvider_MembershipUserCouldNotBeValidated);
                 }
             }
 

@@ -239,10 +239,11 @@ namespace CommerceServerContrib.Web
             ParameterChecker.CheckForNullOrEmpty(relativePath, "Relative Path");
 
             var element = new GenericHtmlElement("script");
+            element.SelfCloseElement = false;
             element.AddAttribute("type", "text/javascript");
             element.AddAttribute("src", CdnHelper.CreateScriptUrl(relativePath));
 
-            return element.ToString();
+            return element.ToString() + HtmlElement.ClosingElement("script");
         }
 
         /// <summary>
@@ -620,7 +621,7 @@ namespace CommerceServerContrib.Web
             if (url.IndexOf(SchemeHostSeperator, StringComparison.OrdinalIgnoreCase) > -1)
             {
                 Uri uri = new Uri(url, UriKind.RelativeOrAbsolute);
-                string hostUrl = uri.Scheme + SchemeHostSeperator + uri.Authority;
+                string hostUrl = uri.Scheme + SchemeHostSeperator + uri.Host;
 
                 if (uri.Port != 80 && uri.Port != 443)
                 {
@@ -676,7 +677,7 @@ namespace CommerceServerContrib.Web
         {
             var queryList = UrlBuilder.CurrentUrl.QueryList.ToString();
 
-            return UrlBuilder.CurrentUrl.ToString().Replace(queryList, string.Empty);
+            return queryList.Length == 0 ? UrlBuilder.CurrentUrl.ToString() : UrlBuilder.CurrentUrl.ToString().Replace(queryList, string.Empty);
         }
 
         /// <summary>

@@ -11,6 +11,9 @@
       <div class="description"><xsl:value-of select="html:GetSafeHtmlFragment(Description)" disable-output-escaping="yes" /></div>
       <a class="sort" href="{html:SetAndReturnNewUrl('sort', 'Price')}">Sort by price</a>
       <a class="search" href="Catalog.aspx?q={html:UrlEncode(Name)}">Search</a>
+      <xsl:value-of select="html:CdnScript('js/item.js')" disable-output-escaping="yes" />
+      <a class="base" href="{html:GetBaseUrl()}">All pages</a>
+      <a class="moved" href="{html:SwitchUrlHost('http://old.example.com:8080/Item.aspx', 'http://new.example.com')}">Moved</a>
       <script type="text/javascript">var itemName = '<xsl:value-of select="html:JavaScriptEncode(Name)" />';</script>
     </div>
   </xsl:template>

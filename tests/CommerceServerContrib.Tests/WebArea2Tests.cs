@@ -1,5 +1,6 @@
 namespace CommerceServerContrib.Tests
 {
+    using System;
     using System.Linq;
     using System.Text.RegularExpressions;
     using CommerceServer.Foundation;
@@ -25,10 +26,11 @@ namespace CommerceServerContrib.Tests
         public void AvailableServicesListsTheControllersWithTheirTemplates()
         {
             var services = (string[])_site.Run(() => PresentationServiceLocator.Current.AvailableServices
-                .Select(s => s.Id + " " + s.GroupId + ": " + string.Join(",", s.Methods.Select(m => m.Id))).ToArray());
+                .Select(s => s.FriendlyName + " | " + s.Id + " " + s.GroupId + ": " + string.Join(",", s.Methods.Select(m => m.Id))).ToArray());
 
             Assert.Equal(3, services.Length);
-            Assert.Contains("CommerceServerContrib.CrossTier.Interfaces.Controllers.ICatalogController Foundation - All: CategoryItems,UserProfiles", services);
+            Assert.Contains("Catalog Controller | CommerceServerContrib.CrossTier.Interfaces.Controllers.ICatalogController Foundation - All: CategoryItems,UserProfiles", services);
+            Assert.Contains(services, s => s.StartsWith("Marketing Controller | ", StringComparison.Ordinal));
         }
 
         [Fact]

@@ -57,7 +57,8 @@ namespace CommerceServerContrib.Tests
                     return Render(new CommerceLiveCssControl { RelativeUrl = "site.css" })
                         + Render(new CommerceLiveScriptControl { RelativeUrl = "site.js" })
                         + Render(new CommerceLiveImageControl { RelativeUrl = "logo.png" })
-                        + Render(new CommerceLiveImageControl { RelativeUrl = "bike.jpg", CdnArea = "CatalogCDN" });
+                        + Render(new CommerceLiveImageControl { RelativeUrl = "bike.jpg", CdnArea = "CatalogCDN" })
+                        + CdnHelper.CreateSiteImageUrl("logo.png");
                 }
                 finally
                 {
@@ -68,7 +69,7 @@ namespace CommerceServerContrib.Tests
             Assert.Equal(
                 "<link rel=\"stylesheet\" type=\"text/css\" href=\"http://cdn.example.com/empty.css\"/>"
                 + "<script src=\"http://cdn.example.com/empty.js\" type=\"text/javascript\"></script>"
-                + "<img src=\"http://cdn.example.com/empty.gif\"/><img src=\"http://cdn.example.com/empty.gif\"/>",
+                + "<img src=\"http://cdn.example.com/empty.gif\"/><img src=\"http://cdn.example.com/empty.gif\"/>http://cdn.example.com/empty.gif",
                 tags);
         }
 
@@ -98,6 +99,9 @@ namespace CommerceServerContrib.Tests
             Assert.Matches("class=\"sort\" href=\"http://[^\"]+/Controls.aspx\\?page=2&amp;sort=Price\"", page);
             Assert.Contains("Catalog.aspx?q=Tom+%26+Jerry%27s+%3cBike%3e", page);
             Assert.Contains("Jerry\\u0027s \\u003cBike\\u003e';", page);
+            Assert.Matches("<script type=\"text/javascript\" src=\"[^\"]+/js/item.js\"></script>", page);
+            Assert.Contains("class=\"moved\" href=\"http://new.example.com/Item.aspx\"", page);
+            Assert.Matches("class=\"base\" href=\"http://[^\"]+/Controls.aspx\"", _site.Get("/Controls.aspx").Body);
         }
 
         [Fact]
