@@ -35,12 +35,7 @@ namespace CommerceServer.Core.Interop.Configuration
         {
             get
             {
-                string folder = Environment.GetEnvironmentVariable("COMMERCESERVER_DATA");
-                if (string.IsNullOrEmpty(folder))
-                {
-                    folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data");
-                }
-                return System.IO.Path.Combine(folder, "Administration.xml");
+                return System.IO.Path.Combine(StandInData.Folder, "Administration.xml");
             }
         }
 

@@ -62,11 +62,7 @@ namespace CommerceServer.Core.Catalog
 
         public static CatalogContext Create(CatalogSiteAgent agent)
         {
-            string dataFolder = Environment.GetEnvironmentVariable("COMMERCESERVER_DATA");
-            if (string.IsNullOrEmpty(dataFolder))
-            {
-                dataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data");
-            }
+            string dataFolder = StandInData.Folder;
 
             string administration = Path.Combine(dataFolder, "Administration.xml");
             bool known = File.Exists(administration) && XDocument.Load(administration).Root.Elements("Sites").Elements("Site")

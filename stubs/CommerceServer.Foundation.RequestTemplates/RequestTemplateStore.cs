@@ -24,21 +24,12 @@ namespace CommerceServer.Foundation.RequestTemplates
         private static DateTime _loadedTime;
         private static List<RequestTemplate> _templates;
 
-        public static string DataFolder
-        {
-            get
-            {
-                string folder = Environment.GetEnvironmentVariable("COMMERCESERVER_DATA");
-                return string.IsNullOrEmpty(folder) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data") : folder;
-            }
-        }
-
         /// <summary>All templates of the file; an empty list when there is no file.</summary>
         public static List<RequestTemplate> Templates
         {
             get
             {
-                string path = Path.Combine(DataFolder, "RequestTemplates.xml");
+                string path = Path.Combine(StandInData.Folder, "RequestTemplates.xml");
                 DateTime time = File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
                 lock (SyncRoot)
                 {

@@ -69,13 +69,7 @@ namespace CommerceServer.Foundation
                 {
                     if (_current == null)
                     {
-                        string folder = Environment.GetEnvironmentVariable("COMMERCESERVER_DATA");
-                        if (string.IsNullOrEmpty(folder))
-                        {
-                            folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data");
-                        }
-
-                        _current = new OperationService(Path.Combine(folder, "Foundation.xml"));
+                        _current = new OperationService(Path.Combine(StandInData.Folder, "Foundation.xml"));
                     }
 
                     return _current;
