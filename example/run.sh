@@ -9,7 +9,7 @@ PORT="${PORT:-8080}"
 FASTCGI_PORT="${FASTCGI_PORT:-$((PORT + 1))}"
 PROJECT="$ROOT/002_CommerceServerContribWeb/CommerceServerContrib.Web.csproj"
 OUT="$ROOT/002_CommerceServerContribWeb/bin/Debug/net48"
-export MONO_IOMAP=all
+export MONO_IOMAP=all MONO_URI_DOTNETRELATIVEORABSOLUTE=true
 
 if [ "${SKIP_BUILD:-}" != "1" ]; then
   dotnet build "$PROJECT" -nologo -v q -clp:ErrorsOnly

@@ -121,10 +121,13 @@ namespace CommerceServerContrib.Tests
             _site.Post("/SignUp.aspx", "email", "eve@example.com", "password", "secret1");
             SiteResponse outside = _site.Post("/SignIn.aspx?ReturnUrl=http%3A%2F%2Fevil.example.com%2F", "email", "eve@example.com", "password", "secret1");
             SiteResponse listed = _site.Post("/SignIn.aspx?ReturnUrl=http%3A%2F%2FLocalHost%2FDefault.aspx", "email", "eve@example.com", "password", "secret1");
+            SiteResponse relative = _site.Post("/SignIn.aspx?ReturnUrl=%2fCheckout%2fStep1.aspx", "email", "eve@example.com", "password", "secret1");
 
             Assert.Equal(404, outside.Status);
             Assert.Equal(302, listed.Status);
             Assert.Equal("http://LocalHost/Default.aspx", listed.Headers["Location"]);
+            Assert.Equal(302, relative.Status);
+            Assert.Equal("/Checkout/Step1.aspx", relative.Headers["Location"]);
         }
 
         [Fact]
