@@ -1,5 +1,5 @@
 // Stand-in for Commerce Server Foundation's request builders: a query (search criteria and the related
-// items to return with each entity), a create, an update and a delete, each naming the model it works on.
+// items to return with each entity), a create and an update, each naming the model it works on.
 // OperationService answers them.
 namespace CommerceServer.Foundation
 {
@@ -16,7 +16,7 @@ namespace CommerceServer.Foundation
             get { return null; }
         }
 
-        /// <summary>The search of a query, update or delete.</summary>
+        /// <summary>The search of a query or update.</summary>
         internal virtual CommerceSearchCriteria Criteria
         {
             get { return null; }
@@ -135,7 +135,7 @@ namespace CommerceServer.Foundation
         }
     }
 
-    /// <summary>Base of updates and deletes: the entities they touch are those the criteria match.</summary>
+    /// <summary>Base of updates: the entities they touch are those the criteria match.</summary>
     public abstract class CommerceSearchBuilder<T> : CommerceBaseBuilder
         where T : CommerceEntity, new()
     {
@@ -169,15 +169,6 @@ namespace CommerceServer.Foundation
         internal override CommerceEntity ModelEntity
         {
             get { return Model; }
-        }
-    }
-
-    public class CommerceDelete<T> : CommerceSearchBuilder<T>
-        where T : CommerceEntity, new()
-    {
-        public CommerceDelete(string modelName)
-            : base(modelName)
-        {
         }
     }
 }

@@ -3,7 +3,6 @@
 namespace CommerceServer.Foundation
 {
     using System.Collections.Generic;
-    using System.Globalization;
     using System.Runtime.Serialization;
 
     [DataContract(Namespace = "")]
@@ -83,15 +82,5 @@ namespace CommerceServer.Foundation
     public class CommerceRequestContext
     {
         public string Channel { get; set; }
-
-        public string UserLocale { get; set; }
-
-        public string UserUILocale { get; set; }
-
-        public CommerceRequestContext()
-        {
-            UserLocale = CultureInfo.CurrentCulture.Name;
-            UserUILocale = CultureInfo.CurrentUICulture.Name;
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Commerce Server Foundation's operation service: one in-memory store of entities kept per model
-// name that answers query, create, update and delete builders. It is seeded from Foundation.xml in the
+// name that answers query, create and update builders. It is seeded from Foundation.xml in the
 // stand-in data folder (the environment variable COMMERCESERVER_DATA, else App_Data under the application's
 // base directory); changes stay in memory. Format of Foundation.xml:
 //   <Foundation>
@@ -98,7 +98,7 @@ namespace CommerceServer.Foundation
 
                 CommerceEntity model = builder.ModelEntity;
                 CommerceEntity search = builder.Criteria == null ? null : builder.Criteria.SearchModel;
-                string operation = search == null ? "Create" : model == null ? "Delete" : "Update";
+                string operation = search == null ? "Create" : "Update";
                 if (search == null)
                 {
                     CommerceEntity created = Copy(model, null);
@@ -108,10 +108,6 @@ namespace CommerceServer.Foundation
                     }
 
                     GetModel(builder.ModelName).Add(created);
-                }
-                else if (model == null)
-                {
-                    GetModel(builder.ModelName).RemoveAll(e => Matches(e, search));
                 }
                 else
                 {
@@ -139,21 +135,6 @@ namespace CommerceServer.Foundation
             }
 
             return response;
-        }
-
-        /// <summary>Copies of the entities of a model whose properties have the given values (null values match all).</summary>
-        public List<CommerceEntity> Find(string modelName, IDictionary<string, object> propertyValues)
-        {
-            var search = new CommerceEntity(modelName);
-            foreach (KeyValuePair<string, object> property in propertyValues ?? new Dictionary<string, object>())
-            {
-                search.Properties[property.Key] = property.Value;
-            }
-
-            lock (_entities)
-            {
-                return Find(modelName, search).Select(e => Copy(e, null)).ToList();
-            }
         }
 
         private IEnumerable<CommerceEntity> Find(CommerceQueryBase query)
