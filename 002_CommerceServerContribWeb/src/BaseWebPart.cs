@@ -166,7 +166,8 @@ namespace CommerceServerContrib.Web
 		/// <summary>Determines whether the output cache holds this part's output or response.</summary>
 		protected bool IsDataInCache()
 		{
-			return GetCachedEntry() != null;
+			CacheContext context = GetCacheContext();
+			return GetCachedEntry(context, context == null ? null : GetCacheKey()) != null;
 		}
 
 		/// <inheritdoc />
@@ -191,7 +192,9 @@ namespace CommerceServerContrib.Web
 				return;
 			}
 
-			Tuple<DateTime, object> cached = GetCachedEntry();
+			CacheContext context = GetCacheContext();
+			string cacheKey = context == null ? null : GetCacheKey();
+			Tuple<DateTime, object> cached = GetCachedEntry(context, cacheKey);
 			if (cached != null && !CacheResponseContent)
 			{
 				writer.Write((string)cached.Item2);
@@ -223,7 +226,7 @@ namespace CommerceServerContrib.Web
 
 			if (cached == null)
 			{
-				AddToCache(CacheResponseContent ? data : output.ToString());
+				AddToCache(context, cacheKey, CacheResponseContent ? data : output.ToString());
 			}
 
 			writer.Write(output.ToString());
@@ -327,27 +330,25 @@ namespace CommerceServerContrib.Web
 			return context != null && context.IsCachingEnabled ? context : null;
 		}
 
-		private Tuple<DateTime, object> GetCachedEntry()
+		private Tuple<DateTime, object> GetCachedEntry(CacheContext context, string cacheKey)
 		{
-			CacheContext context = GetCacheContext();
 			if (context == null)
 			{
 				return null;
 			}
 
 			Tuple<DateTime, object> entry = PresentationServiceLocator.Current.CacheProvider(context.CacheType)
-				.GetData<Tuple<DateTime, object>>(PresentationServiceLocator.Current.BrandContext.Name, context.CacheName, GetCacheKey());
+				.GetData<Tuple<DateTime, object>>(PresentationServiceLocator.Current.BrandContext.Name, context.CacheName, cacheKey);
 			return entry != null && entry.Item1 > DateTime.UtcNow ? entry : null;
 		}
 
-		private void AddToCache(object value)
+		private void AddToCache(CacheContext context, string cacheKey, object value)
 		{
-			CacheContext context = GetCacheContext();
 			if (context != null)
 			{
 				DateTime expires = CacheExpiration.HasValue && CacheExpiration.Value > TimeSpan.Zero ? DateTime.UtcNow + CacheExpiration.Value : DateTime.MaxValue;
 				PresentationServiceLocator.Current.CacheProvider(context.CacheType)
-					.AddData(PresentationServiceLocator.Current.BrandContext.Name, context.CacheName, GetCacheKey(), Tuple.Create(expires, value));
+					.AddData(PresentationServiceLocator.Current.BrandContext.Name, context.CacheName, cacheKey, Tuple.Create(expires, value));
 			}
 		}
 

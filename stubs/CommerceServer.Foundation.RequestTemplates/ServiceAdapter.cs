@@ -2,7 +2,8 @@
 // queries on the in-memory operation service (OperationService). A template's model is queried with the
 // template's fixed parameter values and the request's parameters as property values to match; a parameter
 // whose value is an enum (a sort order: ASC, DESC, BOTH) sorts the entities by that property instead.
-// Queued requests are kept per page request (per thread outside one) and all run on the first retrieve.
+// Queued requests are kept by the adapter (the web tier makes one per page request) and all run on the first
+// retrieve.
 // The value of a response is, by output type: "xml" the entity list as data contract XML, "json" as JSON,
 // else the List<CommerceEntity>. An unknown template or a failing query gives a failed response.
 namespace CommerceServer.Foundation.RequestTemplates
@@ -12,58 +13,33 @@ namespace CommerceServer.Foundation.RequestTemplates
     using System.IO;
     using System.Linq;
     using System.Runtime.Serialization;
-    using System.Web;
     using System.Web.Script.Serialization;
 
     public class ServiceAdapter : IServiceAdapter
     {
-        private const string QueueKey = "CommerceServer.Foundation.RequestTemplates.ServiceAdapter";
-
-        [ThreadStatic]
-        private static Dictionary<string, QueuedRequest> _threadQueue;
-
-        private static Dictionary<string, QueuedRequest> Queue
-        {
-            get
-            {
-                HttpContext context = HttpContext.Current;
-                if (context == null)
-                {
-                    return _threadQueue ?? (_threadQueue = new Dictionary<string, QueuedRequest>());
-                }
-
-                var queue = context.Items[QueueKey] as Dictionary<string, QueuedRequest>;
-                if (queue == null)
-                {
-                    context.Items[QueueKey] = queue = new Dictionary<string, QueuedRequest>();
-                }
-
-                return queue;
-            }
-        }
+        private readonly Dictionary<string, QueuedRequest> _queue = new Dictionary<string, QueuedRequest>();
 
         public string QueueRequest(string templateId, RequestTemplateParameterCollection parameters, string outputType)
         {
             string queryId = Guid.NewGuid().ToString("N");
-            Queue[queryId] = new QueuedRequest { TemplateId = templateId, Parameters = parameters, OutputType = outputType };
+            _queue[queryId] = new QueuedRequest { TemplateId = templateId, Parameters = parameters, OutputType = outputType };
             return queryId;
         }
 
         public ServiceAdapterResponse<object> RetrieveResponse(string queryId)
         {
-            Dictionary<string, QueuedRequest> queue = Queue;
-            foreach (QueuedRequest pending in queue.Values.Where(r => r.Response == null))
+            foreach (QueuedRequest pending in _queue.Values.Where(r => r.Response == null))
             {
                 pending.Response = ProcessRequest(pending.TemplateId, pending.Parameters, pending.OutputType);
             }
 
             QueuedRequest request;
-            if (queryId == null || !queue.TryGetValue(queryId, out request))
+            if (queryId == null || !_queue.TryGetValue(queryId, out request))
             {
                 return Failed("NoSuchQuery", "No request is queued with the id " + queryId + ".");
             }
 
-            queue.Remove(queryId);
+            _queue.Remove(queryId);
             return request.Response;
         }
 

@@ -143,7 +143,7 @@ namespace CommerceServer.Foundation
                 return null;
             }
 
-            if (string.IsNullOrEmpty(username) || FindProfile(settings, settings.LogonPropertyName, username) != null)
+            if (string.IsNullOrEmpty(username) || FindProfile(settings, username) != null)
             {
                 status = string.IsNullOrEmpty(username) ? MembershipCreateStatus.InvalidUserName : MembershipCreateStatus.DuplicateUserName;
                 return null;
@@ -171,13 +171,13 @@ namespace CommerceServer.Foundation
 
         public override bool ValidateUser(string username, string password)
         {
-            CommerceEntity profile = FindProfile(GetSettings(null), GetSettings(null).LogonPropertyName, username);
+            CommerceEntity profile = FindProfile(GetSettings(null), username);
             return profile != null && ToUser(profile).IsApproved && string.Equals(profile.Properties["Password"] as string, password, StringComparison.Ordinal);
         }
 
         public override MembershipUser GetUser(string username, bool userIsOnline)
         {
-            return ToUser(FindProfile(GetSettings(null), GetSettings(null).LogonPropertyName, username));
+            return ToUser(FindProfile(GetSettings(null), username));
         }
 
         public override MembershipUser GetUser(object providerUserKey, bool userIsOnline)
@@ -264,15 +264,14 @@ namespace CommerceServer.Foundation
         /// <summary>Whether the answer matches the one kept in the user's profile.</summary>
         protected virtual bool ValidateUserAnswer(string userName, string passwordAnswer, string channelName)
         {
-            CommerceMembershipSettings settings = GetSettings(channelName);
-            CommerceEntity profile = FindProfile(settings, settings.LogonPropertyName, userName);
+            CommerceEntity profile = FindProfile(GetSettings(channelName), userName);
             return profile != null && string.Equals(profile.Properties["PasswordAnswer"] as string, passwordAnswer, StringComparison.OrdinalIgnoreCase);
         }
 
-        private CommerceEntity FindProfile(CommerceMembershipSettings settings, string propertyName, string value)
+        private CommerceEntity FindProfile(CommerceMembershipSettings settings, string userName)
         {
             var query = new CommerceQuery<CommerceEntity, CommerceModelSearch<CommerceEntity>>(settings.MembershipUserModelName);
-            query.SearchCriteria.Model.Properties[propertyName] = value ?? string.Empty;
+            query.SearchCriteria.Model.Properties[settings.LogonPropertyName] = userName ?? string.Empty;
             var response = (CommerceQueryOperationResponse)ProcessRequest(GetRequestContext(), query).OperationResponses[0];
             return response.CommerceEntities.FirstOrDefault();
         }
