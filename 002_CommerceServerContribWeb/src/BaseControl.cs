@@ -106,7 +106,7 @@ namespace CommerceServerContrib.Web
             {
                 foreach (ServiceAdapterResponse<object> response in this.Responses)
                 {
-                    if (response != null && response.Value != null && ((List<T>)response.Value).Count > 0)
+                    if (response != null && response.Value is List<T> && ((List<T>)response.Value).Count > 0)
                     {
                         var items = (List<T>)response.Value;
                         foreach (T item in items)
@@ -166,7 +166,7 @@ namespace CommerceServerContrib.Web
                 index = 0;
             }
 
-            if (this.Responses.Count > 0)
+            if (this.Responses.Count > index)
             {
                 ServiceAdapterResponse<object> serviceAdapterResponse = this.Responses[index];
                 if (serviceAdapterResponse != null && serviceAdapterResponse.Value != null)

@@ -392,10 +392,10 @@ namespace CommerceServerContrib.Web
         /// <returns>The file extension.</returns>
         private static string GetImageExtension(string imageName)
         {
-            // The extension starts at the first dot, so "shoe.large.jpg" gives ".large.jpg", and
-            // size "m" then gives "shoe_m.large.jpg". A name without a dot gets ".txt", which is
-            // not found in the name, so the name stays unchanged.
-            return !string.IsNullOrEmpty(imageName) && imageName.Contains(FileExtensionSeperator) ? imageName.Substring(imageName.IndexOf(FileExtensionSeperator, StringComparison.OrdinalIgnoreCase)) : ".txt";
+            // The extension starts at the last dot, so "shoe.large.jpg" gives ".jpg", and size "m"
+            // then gives "shoe.large_m.jpg". A name without a dot gets ".txt", which is not found
+            // in the name, so the name stays unchanged.
+            return !string.IsNullOrEmpty(imageName) && imageName.Contains(FileExtensionSeperator) ? imageName.Substring(imageName.LastIndexOf(FileExtensionSeperator, StringComparison.OrdinalIgnoreCase)) : ".txt";
         }
 
         /// <summary>

@@ -272,7 +272,8 @@ namespace CommerceServerContrib.Web
 			{
 				if (IsAbsoluteUrl(cdnUrl))
 				{
-					return AdjustUrlScheme(cdnUrl);
+					// An area's base is made to end with a slash; the empty location is a file.
+					return AdjustUrlScheme(HideDependentCalls || cdnUrl.EndsWith("/", StringComparison.Ordinal) ? cdnUrl : cdnUrl + "/");
 				}
 				// A url that is not absolute is made to end with a slash.
 				if (!cdnUrl.Substring(cdnUrl.Length - 1).Equals("/"))

@@ -49,6 +49,8 @@ namespace CommerceServerContrib.Web
                 string cdnUrl = CdnHelper.CdnUrl(e.Script.Path.TrimStart('~'), CdnArea.ScriptCDN);
                 e.Script.Path = cdnUrl;
             }
+
+            base.OnResolveScriptReference(e);
         }
 
         /// <summary>

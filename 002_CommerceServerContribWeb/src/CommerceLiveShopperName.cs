@@ -19,7 +19,7 @@ namespace CommerceServerContrib.Web
 		/// Gets or sets the welcome text that is displayed on the live login control.
 		/// </summary>
 		[DefaultValue(""), Localizable(true), Category("Appearance"), Bindable(true)]
-        public virtual string WelcomeText { get; set; }
+        public virtual string WelcomeText { get; set; } = string.Empty;
         
         /// <summary>
         /// Renders the welcome text with the sanitized name of the current user.

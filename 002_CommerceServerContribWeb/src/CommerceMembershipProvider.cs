@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace CommerceServerContrib.Web
         private const string UserLastName = "LastName";
         private const string DefaultChannelKey = "Default_481EC306-4764-44ff-9D7C-BEE9FC88FA7F";
         private const string MembershipUserModelNameKey = "membershipUserModelName";
-        private Dictionary<string, CommerceMembershipSettings> channelSettingsLookup = new Dictionary<string, CommerceMembershipSettings>();
+        private ConcurrentDictionary<string, CommerceMembershipSettings> channelSettingsLookup = new ConcurrentDictionary<string, CommerceMembershipSettings>();
         private object channelLookupLock = new object();
         #region public override MembershipUser GetUser method
 
@@ -130,7 +131,7 @@ namespace CommerceServerContrib.Web
             try
             {
                 // Send the request to update
-                ProcessRequest(GetRequestContext(), updateRequest);
+                ProcessRequest(GetRequestContext(channelName), updateRequest);
             }
             catch (FaultException<CommerceServer.Foundation.ItemDoesNotExistFault> ex)
             {
@@ -213,7 +214,7 @@ namespace CommerceServerContrib.Web
             // If regex doesn't match, make a simple password that'll match it
             if (!rx.IsMatch(newPassword))
             {
-                var digit = NextSecureInt(0, 9).ToString(
+                var digit = NextSecureInt(0, 10).ToString(
                     CultureInfo.InvariantCulture);
                 var upper = char.ConvertFromUtf32(
                     NextSecureInt((int)'A', (int)'Z' + 1));
@@ -295,7 +296,7 @@ namespace CommerceServerContrib.Web
                         // Encapsulate the settings and store them for later
                         settings = new CommerceMembershipSettings(
                             this.Name, userEntityDefinition, channelMembershipSettings);
-                        channelSettingsLookup.Add(lookupKey, settings);
+                        channelSettingsLookup.TryAdd(lookupKey, settings);
                     }
                     else
                     {

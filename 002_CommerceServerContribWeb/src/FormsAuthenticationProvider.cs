@@ -101,7 +101,7 @@ namespace CommerceServerContrib.Web
             if (principal != null && !string.IsNullOrEmpty(principal.Identity.Name))
             {
                 IIdentity securityIdentity = principal.Identity;
-                return string.Equals(userCookie.User.Email, securityIdentity.Name, StringComparison.OrdinalIgnoreCase) && string.Equals(userCookie.User.AuthenticationType, securityIdentity.AuthenticationType, StringComparison.OrdinalIgnoreCase);
+                return userCookie != null && string.Equals(userCookie.User.Email, securityIdentity.Name, StringComparison.OrdinalIgnoreCase) && string.Equals(userCookie.User.AuthenticationType, securityIdentity.AuthenticationType, StringComparison.OrdinalIgnoreCase);
             }
             else
             {

@@ -323,7 +323,7 @@ namespace CommerceServerContrib.Web
 					}
 
 
-					if (AllParameterValuesRetrieved)
+					if (AllParameterValuesRetrieved && schemaTypeNode != null)
 					{
 						// All parameter vales have been totally resolved, format the Ajax request Url 
 						PostBackLocation = "/services/" + schemaTypeNode.GroupId + "/" + RequestTemplateId;
@@ -679,7 +679,7 @@ namespace CommerceServerContrib.Web
 		private string GetQueryStringValue(string key)
 		{
 			string queryStringValue = PresentationServiceLocator.Current.SiteContext.CurrentContext.Request.QueryString[key];
-			return (!String.IsNullOrEmpty(key)) ? HttpUtility.UrlDecode(PresentationServiceLocator.Current.SiteContext.CurrentContext.Request.QueryString[key]) : String.Empty;
+			return (!String.IsNullOrEmpty(key)) ? queryStringValue : String.Empty;
 		}
 		#endregion
 	}

@@ -577,7 +577,7 @@ namespace CommerceServerContrib.Web
                     var createAccountPageUrl = siteSettingProvider.GetFromWebSetting("CreateAccountPageUrl");
 
                     // If the previous page is a checkout step page or the cart page or the sign in page or the registration page we will let it through.
-                    isValidPreviousPage = checkoutSteps.Find(ssr => ssr.Value.Equals(previousPageUrl, StringComparison.OrdinalIgnoreCase)) != null || 
+                    isValidPreviousPage = isValidPreviousPage || checkoutSteps.Find(ssr => ssr.Value.Equals(previousPageUrl, StringComparison.OrdinalIgnoreCase)) != null || 
                                            previousPageUrl.Equals(returnUrl, StringComparison.OrdinalIgnoreCase) ||
                                            previousPageUrl.Equals(createAccountPageUrl, StringComparison.OrdinalIgnoreCase) ||
                                            previousPageUrl.Equals(signInPageUrl, StringComparison.OrdinalIgnoreCase);

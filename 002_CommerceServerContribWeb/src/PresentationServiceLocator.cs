@@ -4,10 +4,11 @@
  * the site context and service adapter from PresentationTypeLoader. The active brand, taken from a
  * brand provider that is resolved once and kept statically, names both the container used for
  * resolution and the cache partition for the external service list. Service agents are created
- * once per service name and kept in a static dictionary shared by every caller. Creation of the
- * singleton, brand provider and agents uses double-checked locking.
+ * once per brand and service name and kept in a static concurrent dictionary shared by every
+ * caller. Creation of the singleton, brand provider and agents uses double-checked locking.
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using CommerceServer.Foundation;
 using CommerceServer.Foundation.RequestTemplates;
@@ -31,7 +32,7 @@ namespace CommerceServerContrib.Web
 		private static Object _syncRoot = new Object();
 		private static Object _serviceAgentsSyncRoot = new Object();
 		private static IBrandProvider _brandProvider;
-		private static Dictionary<String, IAsyncOperationServiceAgent> _serviceAgents = new Dictionary<String, IAsyncOperationServiceAgent>();
+		private static ConcurrentDictionary<String, IAsyncOperationServiceAgent> _serviceAgents = new ConcurrentDictionary<String, IAsyncOperationServiceAgent>();
 
 		private PresentationServiceLocator()
 		{
@@ -212,9 +213,10 @@ namespace CommerceServerContrib.Web
 		/// </summary>
 		public IAsyncOperationServiceAgent GetServiceAgent(String serviceName)
 		{
-			EnsureAgent(serviceName);
-			// EnsureAgent has already added this name, so the indexer does not throw here.
-			return _serviceAgents[serviceName];
+			String agentKey = BrandContext.Name + "|" + serviceName;
+			EnsureAgent(serviceName, agentKey);
+			// EnsureAgent has already added this key, so the indexer does not throw here.
+			return _serviceAgents[agentKey];
 		}
 
 		/// <summary>
@@ -227,22 +229,22 @@ namespace CommerceServerContrib.Web
 		}
 
 		/// <summary>
-		/// Ensure that service agent is loaded for serviceName
+		/// Ensure that service agent is loaded for serviceName under the brand's agentKey
 		/// </summary>
-		private void EnsureAgent(String serviceName)
+		private void EnsureAgent(String serviceName, String agentKey)
 		{
-			if (!_serviceAgents.ContainsKey(serviceName))
+			if (!_serviceAgents.ContainsKey(agentKey))
 			{
 				lock (_serviceAgentsSyncRoot)
 				{
 					// Initialize runs before Add, so no caller can get an agent from the
 					// dictionary that has not been initialized with its service name.
-					if (!_serviceAgents.ContainsKey(serviceName))
+					if (!_serviceAgents.ContainsKey(agentKey))
 					{
 						IAsyncOperationServiceAgent agent = GetImplementation<IAsyncOperationServiceAgent>();
 						agent.Initialize(serviceName);
 						
-						_serviceAgents.Add(serviceName, agent);
+						_serviceAgents.TryAdd(agentKey, agent);
 					}
 				}
 			}

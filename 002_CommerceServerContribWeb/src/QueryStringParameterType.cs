@@ -41,7 +41,7 @@ namespace CommerceServerContrib.Web
         {
             return string.IsNullOrEmpty(PresentationServiceLocator.Current.SiteContext.CurrentContext.Request.QueryString[contextValue]) ?
                 null :
-                HttpUtility.UrlDecode(PresentationServiceLocator.Current.SiteContext.CurrentContext.Request.QueryString[contextValue]);
+                PresentationServiceLocator.Current.SiteContext.CurrentContext.Request.QueryString[contextValue];
         }
 
         public string GetContextValueFromEditorControl(Control editorControl)

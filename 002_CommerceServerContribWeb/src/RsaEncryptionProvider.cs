@@ -33,10 +33,11 @@ namespace CommerceServerContrib.Web
 
             using (var traceScope = CLSegmentTrace.PresentationInstance(this, "Encrypt(string valueToEncrypt, string key)"))
             {
-                RSACryptoServiceProvider provider = LoadProvider(keys, false);
-
-                var encryptedBytes = Encoding.UTF8.GetBytes(valueToEncrypt);
-                return Convert.ToBase64String(provider.Encrypt(encryptedBytes, false));
+                using (RSACryptoServiceProvider provider = LoadProvider(keys, false))
+                {
+                    var encryptedBytes = Encoding.UTF8.GetBytes(valueToEncrypt);
+                    return Convert.ToBase64String(provider.Encrypt(encryptedBytes, false));
+                }
             }          
         }
 
@@ -57,12 +58,13 @@ namespace CommerceServerContrib.Web
 
             using (var traceScope = CLSegmentTrace.PresentationInstance(this, "Decrypt(string encryptedValue, string key)"))
             {
-                RSACryptoServiceProvider rsa = LoadProvider(keys, true);
+                using (RSACryptoServiceProvider rsa = LoadProvider(keys, true))
+                {
+                    byte[] encryptedBytes = Convert.FromBase64String(encryptedValue);
+                    byte[] decryptedBytes = rsa.Decrypt(encryptedBytes, false);
 
-                byte[] encryptedBytes = Convert.FromBase64String(encryptedValue);
-                byte[] decryptedBytes = rsa.Decrypt(encryptedBytes, false);
-
-                return Encoding.UTF8.GetString(decryptedBytes);
+                    return Encoding.UTF8.GetString(decryptedBytes);
+                }
             }
         }
 
@@ -98,7 +100,7 @@ namespace CommerceServerContrib.Web
             // Check to see whether we should be getting the key from the registry, otherwise assume it's in the key value
             if (key.StartsWith("registry:", StringComparison.OrdinalIgnoreCase))
             {
-                string registryPath = key.Replace("registry:", string.Empty);
+                string registryPath = key.Substring("registry:".Length);
                 string keyName = key.Split(new[] { ',' })[PersistIndex - 1];
                 registryPath = registryPath.Replace("," + keyName, string.Empty);
                 keyBlob = EncryptionHelper.GetKeyFromRegistry(registryPath, keyName);

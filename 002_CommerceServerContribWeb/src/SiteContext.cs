@@ -1,5 +1,6 @@
 /*
- * Answers per-request questions for store pages by reading the ambient HttpContext.Current, the
+ * Answers per-request questions for store pages by reading the HttpContext it was built with (else
+ * the ambient HttpContext.Current), the
  * current thread's cultures and services from PresentationServiceLocator. Secure-connection
  * detection feeds sign-in detection. When the authentication provider requires SSL and the request
  * is neither HTTPS nor on the SSL offload port, sign-in is judged from the caller-set User rather
@@ -186,7 +187,7 @@ namespace CommerceServerContrib.Web
         /// <value>The current.</value>
         public virtual HttpContext CurrentContext
         {
-            get { return HttpContext.Current; }
+            get { return _currentContext ?? HttpContext.Current; }
         }
 
 
@@ -310,7 +311,7 @@ namespace CommerceServerContrib.Web
 
             // The 404 status stands when no customErrors redirect applies; a redirect below
             // replaces it with a redirect status.
-            HttpContext.Current.Response.StatusCode = 404;
+            CurrentContext.Response.StatusCode = 404;
             // Opens the application's root web.config on every call, and customErrors is honoured
             // only when Mode is On, not RemoteOnly.
             var config = WebConfigurationManager.OpenWebConfiguration("~");
@@ -332,7 +333,7 @@ namespace CommerceServerContrib.Web
                 }
             }
             // Reached when no redirect was issued, ending the response with the bare 404.
-            HttpContext.Current.Response.End();
+            CurrentContext.Response.End();
         }
 
         /// <summary>

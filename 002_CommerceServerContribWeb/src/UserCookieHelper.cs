@@ -183,7 +183,7 @@ namespace CommerceServerContrib.Web
 
             HttpContext context = PresentationServiceLocator.Current.SiteContext.CurrentContext;
             context.Response.Cookies.Add(cookie);
-            context.Request.Cookies.Add(cookie);
+            context.Request.Cookies.Set(cookie);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ namespace CommerceServerContrib.Tests
 {
     using System;
     using System.Globalization;
+    using System.Security.Principal;
     using System.Text.RegularExpressions;
     using CommerceServerContrib.CrossTier;
     using CommerceServerContrib.CrossTier.Interfaces;
@@ -55,6 +56,11 @@ namespace CommerceServerContrib.Tests
             string home = _site.Get("/Default.aspx").Body;
             Assert.Contains("Signed in as ann@example.com", home);
             Assert.Contains(_site.Cookies["__CLRegisteredUser"], home);
+            Assert.False((bool)_site.Run(() =>
+            {
+                System.Web.HttpContext.Current.User = new GenericPrincipal(new GenericIdentity("ann@example.com", "Forms"), null);
+                return PresentationServiceLocator.Current.GetImplementation<IAuthenticationProvider>().IsUserIdentityValid(null);
+            }));
         }
 
         [Fact]
@@ -113,6 +119,12 @@ namespace CommerceServerContrib.Tests
             Assert.Contains(flowId, again);
             Assert.Contains(flowId, last);
             Assert.False(_site.Cookies.ContainsKey("__CLCheckoutFlowId"));
+            Assert.Equal("second", _site.Run(() =>
+            {
+                UserCookieHelper.IssueCheckoutFlowIdCookie("first");
+                UserCookieHelper.IssueCheckoutFlowIdCookie("second");
+                return UserCookieHelper.GetCheckoutFlowId();
+            }));
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 namespace CommerceServerContrib.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
+    using System.Reflection;
     using System.Text.RegularExpressions;
     using CommerceServer.Foundation;
+    using CommerceServer.Foundation.RequestTemplates;
     using CommerceServerContrib.CrossTier.Entities;
     using CommerceServerContrib.Web;
     using Xunit;
@@ -47,6 +50,14 @@ namespace CommerceServerContrib.Tests
 
             Assert.Equal(new[] { "Trail Helmet", "Race Helmet" }, Names(page, "Items through ASCX"));
             Assert.Equal(new[] { "Trail Helmet", "Race Helmet" }, Names(page, "Items of the catalog controller"));
+            Assert.Equal(1, _site.Run(() => new BaseControl
+            {
+                ResponseData = new List<object>
+                {
+                    new ServiceAdapterResponse<object> { Value = new CommerceEntity("Order") },
+                    new ServiceAdapterResponse<object> { Value = new List<CommerceEntity> { new CommerceEntity("CatalogItem") } },
+                },
+            }.Model("CatalogItem").Count));
         }
 
         [Fact]
@@ -91,6 +102,12 @@ namespace CommerceServerContrib.Tests
 
             Assert.Equal(403, refused.Status);
             Assert.Contains("sensitive", refused.Body);
+            Assert.Equal("none", _site.Run(() =>
+            {
+                var part = new GenericServiceWebPart { RenderWithAjax = true, ControllerId = "NoSuchController", RequestTemplateId = "CategoryItems" };
+                typeof(GenericServiceWebPart).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, new object[] { EventArgs.Empty });
+                return part.PostBackLocation ?? "none";
+            }));
         }
 
         [Fact]
@@ -130,10 +147,11 @@ namespace CommerceServerContrib.Tests
                 CdnHelper.CreateCatalogImageUrl("a.jpg"),
                 new CatalogImageManager().GetFirstCatalogImagePath("a.jpg|b.jpg", "L"),
                 string.Join(" ", new CatalogImageManager().GetAlternativeCatalogImagePathsNoXml("a.jpg|b.jpg|c.png", "m")),
+                new CatalogImageManager().GetFirstCatalogImagePath("shoe.large.jpg", "m"),
             });
 
             Assert.Equal(
-                new[] { "http://cdn.example.com/site/logo.png", "http://cdn.example.com/catalog/a.jpg", "http://cdn.example.com/catalog/a_l.jpg", "http://cdn.example.com/catalog/b_m.jpg http://cdn.example.com/catalog/c_m.png" },
+                new[] { "http://cdn.example.com/site/logo.png", "http://cdn.example.com/catalog/a.jpg", "http://cdn.example.com/catalog/a_l.jpg", "http://cdn.example.com/catalog/b_m.jpg http://cdn.example.com/catalog/c_m.png", "http://cdn.example.com/catalog/shoe.large_m.jpg" },
                 urls);
         }
 

@@ -85,6 +85,13 @@ namespace CommerceServerContrib.Tests
             Assert.DoesNotContain("Hello", anonymous);
             Assert.Contains("<span>Hello, dee@example.com!</span>", signedIn);
             Assert.Contains(">Sign out</a>", signedIn);
+            Assert.Equal("<span></span>", _site.Run(() =>
+            {
+                PresentationServiceLocator.Current.SiteContext.User = new User { Name = "dee@example.com" };
+                var writer = new StringWriter();
+                new CommerceLiveShopperName().RenderControl(new HtmlTextWriter(writer));
+                return writer.ToString();
+            }));
         }
 
         [Fact]

@@ -71,22 +71,24 @@ namespace CommerceServerContrib.Web.Helpers
             try
             {
                 string keyPath = registryPath.Replace("HKEY_LOCAL_MACHINE\\", string.Empty);
-                RegistryKey hklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, string.Empty);
-                RegistryKey keyForKeyPath = hklm.OpenSubKey(keyPath, false);
-                if (keyForKeyPath == null)
+                using (RegistryKey hklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, string.Empty))
+                using (RegistryKey keyForKeyPath = hklm.OpenSubKey(keyPath, false))
                 {
-                    CLEventLog.DefaultSource.Error("message: {0}", "Registry key value is empty");
-                }
-                else
-                {
-                    // stored registry value is encrypted using the same machine and will not work if the key is moved to another machine
-                    var storedValue = (byte[])keyForKeyPath.GetValue(keyName);
+                    if (keyForKeyPath == null || keyForKeyPath.GetValue(keyName) == null)
+                    {
+                        CLEventLog.DefaultSource.Error("message: {0}", "Registry key value is empty");
+                    }
+                    else
+                    {
+                        // stored registry value is encrypted using the same machine and will not work if the key is moved to another machine
+                        var storedValue = (byte[])keyForKeyPath.GetValue(keyName);
 
-                    // decrypt the value
-                    var clearText = DecryptProtectedData(storedValue);
+                        // decrypt the value
+                        var clearText = DecryptProtectedData(storedValue);
 
-                    string hexKey = Encoding.UTF8.GetString(clearText);
-                    key = HexStringToBytes(hexKey);
+                        string hexKey = Encoding.UTF8.GetString(clearText);
+                        key = HexStringToBytes(hexKey);
+                    }
                 }
             }
             catch (System.Security.SecurityException secEx)
