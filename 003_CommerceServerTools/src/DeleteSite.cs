@@ -250,12 +250,15 @@ namespace CommerceServerTools
 			cm = new SqlCommand(dbDelStr,cn);
 			cm.CommandType = CommandType.Text;
 			SqlDataReader regDbReader = cm.ExecuteReader();
-			cn.Close();
 			Console.WriteLine("\nDeleted the database " + dbName + ".");
 			}
 			catch (Exception exp)
 			{
 				Console.WriteLine(exp.Message);
+			}
+			finally
+			{
+				cn.Close();
 			}
 		}
 
@@ -301,7 +304,7 @@ namespace CommerceServerTools
 		private void DeleteWebSite(string Server, string IISInstance, string sPath)
 		{
 			bool isRoot = false;
-			string defaultIIsPath = @"IIS:\\" + Server + @"\W3SVC\" + IISInstance + @"\Root";
+			string defaultIIsPath = "IIS://" + Server + "/W3SVC/" + IISInstance + "/Root";
 			// This is built before sPath is changed, so IIS receives the virtual root name as
 			// stored in the site configuration.
 			object[] deleteVDirArray = new object[2]{"IISWebVirtualDir",sPath};
@@ -397,9 +400,10 @@ namespace CommerceServerTools
 				ADODB.Fields fields = config.Fields;
 				foreach (ADODB.Field o in fields)
 				{
-					// Any global resource whose name contains the site name anywhere is deleted.
-					// Listing goes through a separate object, and deletion goes through oGlbCfg.
-					if (o.Name.IndexOf(sitename) > -1)
+					// A global resource belongs to the site when its name ends with the site name in
+					// parentheses, as in "Profiles (Shop)". Listing goes through a separate object, and
+					// deletion goes through oGlbCfg.
+					if (o.Name.EndsWith(" (" + sitename + ")"))
 					{
 						string gbName = o.Name;
 						try
@@ -508,6 +512,10 @@ namespace CommerceServerTools
 			{
 				if (reader != null)
 					reader.Close();
+				if (cn != null)
+					cn.Close();
+				if (cn2 != null)
+					cn2.Close();
 			}
 			Console.WriteLine("killed all active connection to Data Source=" + datasource + " Initial Catalog=" + DbName);
 		}

@@ -17,13 +17,13 @@ namespace CommerceServerContrib.Tests
             "<Site name='Shop'><Resource name='Address'><Property name='s_ResourceType'>Address</Property>" +
             "<Property name='s_WebServerMachine'>WEB1;WEB2</Property><Property name='s_WebServerInstance'>1</Property>" +
             "<Property name='s_VirtualRootName'>Shop</Property></Resource></Site>" +
-            "<Site name='Outlet' /></Sites><GlobalResources>" +
+            "<Site name='ShopOutlet' /></Sites><GlobalResources>" +
             "<Resource name='Profiles (Shop)'><Property name='s_ResourceType'>Profiles</Property></Resource>" +
             "<Resource name='Transactions (Shop)'><Property name='s_ResourceType'>Transactions</Property></Resource>" +
-            "<Resource name='Profiles (Outlet)'><Property name='s_ResourceType'>Profiles</Property></Resource>" +
+            "<Resource name='Profiles (ShopOutlet)'><Property name='s_ResourceType'>Profiles</Property></Resource>" +
             "</GlobalResources></Administration>";
 
-        private static readonly string[] All = { "Shop", "Address", "Outlet", "Profiles (Shop)", "Transactions (Shop)", "Profiles (Outlet)" };
+        private static readonly string[] All = { "Shop", "Address", "ShopOutlet", "Profiles (Shop)", "Transactions (Shop)", "Profiles (ShopOutlet)" };
 
         private string output;
 
@@ -59,7 +59,7 @@ namespace CommerceServerContrib.Tests
         [Fact]
         public void NamedSite_IsDeletedWithItsGlobalResources()
         {
-            Assert.Equal(new[] { "Outlet", "Profiles (Outlet)" }, Run("Shop", ""));
+            Assert.Equal(new[] { "ShopOutlet", "Profiles (ShopOutlet)" }, Run("Shop", ""));
             Assert.Contains("Unable to delete Application: ", output);
             Assert.Contains("Deleted the global resource Transactions (Shop)", output);
             Assert.Contains("Deleted the site.", output);
@@ -69,14 +69,14 @@ namespace CommerceServerContrib.Tests
         public void TypedNumber_DeletesThatSite()
         {
             Assert.Equal(new[] { "Shop", "Address", "Profiles (Shop)", "Transactions (Shop)" }, Run("", "1\n"));
-            Assert.Contains("Deleting Outlet...", output);
+            Assert.Contains("Deleting ShopOutlet...", output);
         }
 
         [Fact]
         public void List_ShowsTheSites_AndAnEmptyLineQuits()
         {
             Assert.Equal(All, Run("", "\n"));
-            Assert.Contains("(0) Shop\n(1) Outlet\nSelect a number", output);
+            Assert.Contains("(0) Shop\n(1) ShopOutlet\nSelect a number", output);
         }
 
         [Fact]
