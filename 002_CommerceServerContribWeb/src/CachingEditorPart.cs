@@ -147,7 +147,7 @@ namespace CommerceServerContrib.Web
 
         /// <summary>
         /// Holds the expiration as TimeSpan text, filled from CacheExpiration.ToString() and parsed
-        /// back with TimeSpan.Parse in ApplyChanges.
+        /// back with TimeSpan.TryParse in ApplyChanges.
         /// </summary>
         private TextBox _txtCacheExpiration;
 
@@ -215,10 +215,15 @@ namespace CommerceServerContrib.Web
             // CacheExpiration TextBox
             if (!String.IsNullOrEmpty(_txtCacheExpiration.Text))
             {
-                // TimeSpan.Parse reads the usual d.hh:mm:ss form, so "00:05:00" is five minutes
-                // and "1.02:00:00" is one day and two hours; text it cannot parse throws a
-                // FormatException here.
-                AssociatedWebPart.CacheExpiration = TimeSpan.Parse(_txtCacheExpiration.Text);
+                // TimeSpan.TryParse reads the usual d.hh:mm:ss form, so "00:05:00" is five minutes
+                // and "1.02:00:00" is one day and two hours; text it cannot parse rejects the
+                // whole apply before any setting is written.
+                if (!TimeSpan.TryParse(_txtCacheExpiration.Text, out TimeSpan cacheExpiration))
+                {
+                    return false;
+                }
+
+                AssociatedWebPart.CacheExpiration = cacheExpiration;
             }
             else
             {
@@ -473,7 +478,7 @@ namespace CommerceServerContrib.Web
                     var button = new Button
                     {
                         ID = Microsoft.Security.Application.Encoder.HtmlAttributeEncode(item.Id),
-                        CommandName = Microsoft.Security.Application.Encoder.HtmlAttributeEncode(item.Id),
+                        CommandName = item.Id,
                         Text = ResourceHelper.GetCommerceLive("ServiceEditorPart_Delete")
                     };
 
@@ -625,14 +630,14 @@ namespace CommerceServerContrib.Web
                     if (_cbUseSpecificQueryStrings.Checked)
                     {
                         _existingParameterTable.Visible = true;
-                        _ddlQueryStringList.Visible = true;
-                        _btnQueryStringListAdd.Visible = true;
+                        if (_ddlQueryStringList != null) _ddlQueryStringList.Visible = true;
+                        if (_btnQueryStringListAdd != null) _btnQueryStringListAdd.Visible = true;
                     }
                     else
                     {
                         _existingParameterTable.Visible = false;
-                        _ddlQueryStringList.Visible = false;
-                        _btnQueryStringListAdd.Visible = false;
+                        if (_ddlQueryStringList != null) _ddlQueryStringList.Visible = false;
+                        if (_btnQueryStringListAdd != null) _btnQueryStringListAdd.Visible = false;
                     }
                 }
                 else
@@ -640,8 +645,8 @@ namespace CommerceServerContrib.Web
                     _lblUseSpecificQueryStrings.Visible = false;
                     _cbUseSpecificQueryStrings.Visible = false;
                     _existingParameterTable.Visible = false;
-                    _ddlQueryStringList.Visible = false;
-                    _btnQueryStringListAdd.Visible = false;
+                    if (_ddlQueryStringList != null) _ddlQueryStringList.Visible = false;
+                    if (_btnQueryStringListAdd != null) _btnQueryStringListAdd.Visible = false;
                 }
             }
             else
@@ -655,8 +660,8 @@ namespace CommerceServerContrib.Web
                 _lblUseSpecificQueryStrings.Visible = false;
                 _cbUseSpecificQueryStrings.Visible = false;
                 _existingParameterTable.Visible = false;
-                _ddlQueryStringList.Visible = false;
-                _btnQueryStringListAdd.Visible = false;
+                if (_ddlQueryStringList != null) _ddlQueryStringList.Visible = false;
+                if (_btnQueryStringListAdd != null) _btnQueryStringListAdd.Visible = false;
                 _lblCacheResponseContent.Visible = false;
                 _cbCacheResponseContent.Visible = false;
             }

@@ -510,7 +510,7 @@ namespace CommerceServerContrib.Web
           Button button = new Button
                             {
                               ID = Encoder.HtmlAttributeEncode(selection.Id),
-                              CommandName = Encoder.HtmlAttributeEncode(selection.Id),
+                              CommandName = selection.Id,
                               Text = ResourceHelper.GetCommerceLive("ServiceEditorPart_Delete")
                             };
           button.Click += DeleteSettingClick;
@@ -806,7 +806,8 @@ namespace CommerceServerContrib.Web
     private RequestTemplateParameterCollection GetRequestTemplateParameters(string controllerId, string requestTemplateId)
     {
       ParameterChecker.CheckForNullOrEmpty(controllerId, "controllerId");
-      ParameterChecker.CheckForNullOrEmpty(requestTemplateId, "requestTemplateId");
+      if (string.IsNullOrEmpty(requestTemplateId))
+        return null;
 
       ControllerInstance controllerInstance = PresentationServiceLocator.Current.AvailableServices
                                                 .Where(s => s.Id == controllerId)

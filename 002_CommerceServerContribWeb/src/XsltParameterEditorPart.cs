@@ -456,7 +456,7 @@ namespace CommerceServerContrib.Web
                 foreach (ParameterSelection parameterSetting in parameterSelections)
                 {
                     tableRow = new HtmlTableRow();
-                    settingDeleteButton = new Button() { ID = Microsoft.Security.Application.Encoder.HtmlAttributeEncode(parameterSetting.Id), CommandName = Microsoft.Security.Application.Encoder.HtmlAttributeEncode(parameterSetting.Id), Text = ResourceHelper.GetCommerceLive("ServiceEditorPart_Delete") };
+                    settingDeleteButton = new Button() { ID = Microsoft.Security.Application.Encoder.HtmlAttributeEncode(parameterSetting.Id), CommandName = parameterSetting.Id, Text = ResourceHelper.GetCommerceLive("ServiceEditorPart_Delete") };
                     settingDeleteButton.Click += DeleteSettingClick;
 
                     tableRow.Cells.Add(UIHelper.CreateControlCell(settingDeleteButton));

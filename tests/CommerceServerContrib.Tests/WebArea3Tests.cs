@@ -176,6 +176,23 @@ namespace CommerceServerContrib.Tests
         }
 
         [Fact]
+        public void ServiceEditorPartClearsTheParametersWhenTheEmptyTemplateIsSelected()
+        {
+            var parameters = (int)_site.Run(() =>
+            {
+                var editor = new TestServiceEditorPart(new GenericServiceWebPart { ControllerId = CatalogController, RequestTemplateId = "CategoryItems" });
+                editor.SyncChanges();
+                editor.Build();
+                DropDownList template = All<DropDownList>(editor).First(l => l.ID == "requestTemplateDropDown");
+                template.SelectedIndex = 0;
+                ((IPostBackDataHandler)template).RaisePostDataChangedEvent();
+                return All<DropDownList>(editor).First(l => l.ID == "parameterDropDown").Items.Count;
+            });
+
+            Assert.Equal(1, parameters);
+        }
+
+        [Fact]
         public void CachingEditorPartAppliesAndReadsTheCacheSettings()
         {
             var result = (string)_site.Run(() =>
@@ -187,15 +204,40 @@ namespace CommerceServerContrib.Tests
                 All<CheckBox>(editor).ForEach(b => b.Checked = true);
                 TextBox expiration = All<TextBox>(editor).Single();
                 string shown = expiration.Text;
+                expiration.Text = "ten minutes";
+                bool rejected = !editor.ApplyChanges() && part.CacheExpiration == TimeSpan.FromMinutes(5) && !part.CacheContent;
                 expiration.Text = "00:10:00";
                 All<DropDownList>(editor).Single().SelectedValue = "CategoryKey";
                 Click(All<Button>(editor).Single());
                 editor.ApplyChanges();
                 var chosen = SerializationHelper.Deserialize<List<ParameterSelection>>(part.CacheQueryStringSettings, "xml").Select(p => p.Id);
-                return shown + " " + part.CacheExpiration + " " + part.CacheContent + part.CacheKeyShouldIncludeUrl + part.CacheWithSpecificQueryStrings + part.CacheResponseContent + " " + string.Join(",", chosen);
+                return rejected + " " + shown + " " + part.CacheExpiration + " " + part.CacheContent + part.CacheKeyShouldIncludeUrl + part.CacheWithSpecificQueryStrings + part.CacheResponseContent + " " + string.Join(",", chosen);
             });
 
-            Assert.Equal("00:05:00 00:10:00 TrueTrueTrueTrue CategoryKey", result);
+            Assert.Equal("True 00:05:00 00:10:00 TrueTrueTrueTrue CategoryKey", result);
+        }
+
+        [Fact]
+        public void CachingEditorPartBuildsWhenNoQueryStringIsConfigured()
+        {
+            var lists = (int)_site.Run(() =>
+            {
+                var queryStrings = new QueryStringProvider().GetQueryStrings();
+                var configured = queryStrings.ToList();
+                queryStrings.Clear();
+                try
+                {
+                    var editor = new TestCachingEditorPart(new GenericServiceWebPart { CacheContent = true, CacheKeyShouldIncludeUrl = true });
+                    editor.Build();
+                    return All<DropDownList>(editor).Count;
+                }
+                finally
+                {
+                    foreach (var pair in configured) queryStrings.Add(pair.Key, pair.Value);
+                }
+            });
+
+            Assert.Equal(0, lists);
         }
 
         [Fact]
