@@ -395,8 +395,8 @@ namespace CommerceServerTools
 			{
 				Console.WriteLine("\nDeleting the site's global resources...\n");
 				GlobalConfig2FreeThreaded config = new GlobalConfig2FreeThreaded();
-				ADODB._Recordset rsResources = config.GetGlobalResources();				
 				config.Initialize("");
+				ADODB._Recordset rsResources = config.GetGlobalResources();				
 				ADODB.Fields fields = config.Fields;
 				foreach (ADODB.Field o in fields)
 				{
