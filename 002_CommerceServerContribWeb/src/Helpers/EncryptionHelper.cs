@@ -74,15 +74,14 @@ namespace CommerceServerContrib.Web.Helpers
                 using (RegistryKey hklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, string.Empty))
                 using (RegistryKey keyForKeyPath = hklm.OpenSubKey(keyPath, false))
                 {
-                    if (keyForKeyPath == null || keyForKeyPath.GetValue(keyName) == null)
+                    // stored registry value is encrypted using the same machine and will not work if the key is moved to another machine
+                    var storedValue = keyForKeyPath == null ? null : (byte[])keyForKeyPath.GetValue(keyName);
+                    if (storedValue == null)
                     {
                         CLEventLog.DefaultSource.Error("message: {0}", "Registry key value is empty");
                     }
                     else
                     {
-                        // stored registry value is encrypted using the same machine and will not work if the key is moved to another machine
-                        var storedValue = (byte[])keyForKeyPath.GetValue(keyName);
-
                         // decrypt the value
                         var clearText = DecryptProtectedData(storedValue);
 
