@@ -7,8 +7,8 @@ SITE="$(cd "$(dirname "$0")" && pwd)"
 ROOT="$(dirname "$SITE")"
 PORT="${PORT:-8080}"
 FASTCGI_PORT="${FASTCGI_PORT:-$((PORT + 1))}"
-PROJECT="$ROOT/002_CommerceServerContribWeb/CommerceServerContrib.Web.csproj"
-OUT="$ROOT/002_CommerceServerContribWeb/bin/Debug/net48"
+PROJECT="$ROOT/CommerceServerContrib.Web/CommerceServerContrib.Web.csproj"
+OUT="$ROOT/CommerceServerContrib.Web/bin/Debug/net48"
 export MONO_IOMAP=all MONO_URI_DOTNETRELATIVEORABSOLUTE=true
 
 if [ "${SKIP_BUILD:-}" != "1" ]; then
