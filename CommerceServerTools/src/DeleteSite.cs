@@ -37,12 +37,12 @@ namespace CommerceServerTools
 			string SiteSelection = null;
 			if (args.Length==0)
 			{
-				DeleteSite.Displaysites();
+				DeleteSite.DisplaySites();
 				SiteSelection = Console.ReadLine();
 			}
 			else
 			{
-				SiteSelection = args[0].ToString();
+				SiteSelection = args[0];
 				if (SiteSelection != null)
 				{
 					try
@@ -82,7 +82,7 @@ namespace CommerceServerTools
 				catch(Exception exp) when (exp is FormatException || exp is OverflowException)
 				{
 						Console.WriteLine("\n(" + SiteSelection + ") does not correspond to a Commerce Site\n");
-						DeleteSite.Displaysites();
+						DeleteSite.DisplaySites();
 						SiteSelection = Console.ReadLine();
 				}
 				catch (Exception exp)
@@ -95,7 +95,7 @@ namespace CommerceServerTools
 		/// <summary>
 		/// Rebuilds CSSites on every call, so the shown numbers always match the current list.
 		/// </summary>
-		private static void Displaysites()
+		private static void DisplaySites()
 		{
 			CSSites = new ArrayList();
 			/// Get all the sites and put them in an array
@@ -129,8 +129,8 @@ namespace CommerceServerTools
 		public void RemoveCSSite()
 		{
 			// get the connection to the Databaase
-			ArrayList getDB = this.GetConnectionStrings();
-			foreach (string conStr in getDB)
+			ArrayList connectionStrings = this.GetConnectionStrings();
+			foreach (string conStr in connectionStrings)
 			{
 				// using this connection string get database and server name
 				string dbName;
@@ -174,8 +174,8 @@ namespace CommerceServerTools
 					foreach (ADODB.Field subField in rec.Fields)
 					{
 						// Look for database connnection strings.
-						if (subField.Name.ToString().IndexOf("connstr_db",0)==0 || 
-							subField.Name.ToString().IndexOf("s_BizDataStoreConnectionString")==0)
+						if (subField.Name.IndexOf("connstr_db",0)==0 || 
+							subField.Name.IndexOf("s_BizDataStoreConnectionString")==0)
 						{
 							string conStr = subField.Value.ToString();
 							// skip the rest of the loop this connection does not point to a database.
@@ -244,7 +244,7 @@ namespace CommerceServerTools
 			cn.Open();
 
 			//Kill the active connection.
-			this.KilActivelDBConnections(dbServer, dbName);
+			this.KillActiveDBConnections(dbServer, dbName);
 			try
 			{
 			cm = new SqlCommand(dbDelStr,cn);
@@ -283,8 +283,8 @@ namespace CommerceServerTools
 						{
 							Array servers = (Array)siteConfig.MakeArrayFromString(rec.Fields["s_WebServerMachine"].Value.ToString());
 							Array iisInstances = (Array)siteConfig.MakeArrayFromString(rec.Fields["s_WebServerInstance"].Value.ToString());
-							string v = rec.Fields["s_VirtualRootName"].Value.ToString();				
-							this.DeleteWebSite(servers.GetValue(0).ToString(), iisInstances.GetValue(0).ToString(), v);					
+							string virtualRootName = rec.Fields["s_VirtualRootName"].Value.ToString();				
+							this.DeleteWebSite(servers.GetValue(0).ToString(), iisInstances.GetValue(0).ToString(), virtualRootName);					
 						}
 					}
 				}
@@ -449,9 +449,8 @@ namespace CommerceServerTools
 		private void IISReset(string Server)
 		{
 			Process runIISReset;
-			string arg = Server;
 			ProcessStartInfo si = new ProcessStartInfo("iisreset.exe");
-			si.Arguments = arg;
+			si.Arguments = Server;
 			si.RedirectStandardOutput = true;
 			si.UseShellExecute = false;
 			runIISReset = System.Diagnostics.Process.Start(si);	
@@ -464,7 +463,7 @@ namespace CommerceServerTools
 		/// <summary>
 		/// Kill all active database connection to a database
 		/// </summary>
-		private void KilActivelDBConnections(string datasource, string DbName)
+		private void KillActiveDBConnections(string datasource, string DbName)
 		{	
 			SqlConnection cn = null;			
 			SqlCommand cm = null;
@@ -475,14 +474,14 @@ namespace CommerceServerTools
 			SqlDataReader regDbReader = null;
 			// Connections made by this tool are to master, so they are not in this result and are
 			// not killed.
-			string delDBConnectionDataSource = "SELECT  spid FROM master.dbo.sysprocesses WHERE DB_NAME(dbid) = @dbName";
+			string activeConnectionsQuery = "SELECT  spid FROM master.dbo.sysprocesses WHERE DB_NAME(dbid) = @dbName";
 			try
 			{
 				cn = new SqlConnection("Data Source=" + datasource + ";Initial Catalog=master;Integrated Security=SSPI");
 				cn2 = new SqlConnection("Data Source=" + datasource + ";Initial Catalog=master;Integrated Security=SSPI");
 				cn.Open();
 				cn2.Open();
-				cm = new SqlCommand(delDBConnectionDataSource,cn);
+				cm = new SqlCommand(activeConnectionsQuery,cn);
 				cm.CommandType = CommandType.Text;
 				cm.Parameters.AddWithValue("@dbName", (object)DbName ?? DBNull.Value);
 				reader = cm.ExecuteReader();
