@@ -55,11 +55,8 @@ namespace ImportInventory
                 ExportReady = true
             };
 
-            //Setting the inventory import file
-            var pathForInventoryXml = inventoryFile;
-
             //Starting the inventory catalog import
-            var importProgress = inventoryContext.ImportXml(importOptions, pathForInventoryXml);
+            var importProgress = inventoryContext.ImportXml(importOptions, inventoryFile);
 
             // The import runs asynchronously; the status is polled every 3 seconds, and Refresh
             // reloads it, so without it the loop would never see the status change.
