@@ -13,7 +13,7 @@ namespace CommerceServerContrib.CrossTier.Helpers
     {
         // Dictionary containing all unity containers for the different app tiers.
         // The tier is defined by the name that is the key.
-        private static Dictionary<string, IUnityContainer> _unityContaners;
+        private static Dictionary<string, IUnityContainer> _unityContainers;
         private static Dictionary<string, Dictionary<string, Type>> _aliasMappings = null;
         private static object _syncRoot = new object();
         private static bool _unityContainersInitialized = false;
@@ -27,29 +27,29 @@ namespace CommerceServerContrib.CrossTier.Helpers
                 {
                     if (!_unityContainersInitialized)
                     {
-                        _unityContaners = new Dictionary<string, IUnityContainer>();
+                        _unityContainers = new Dictionary<string, IUnityContainer>();
                         _aliasMappings = new Dictionary<string, Dictionary<string, Type>>();
 
                         // Get unity configuration section
-                        var sectionGroup = GetUnityConfigurationSection();
+                        var section = GetUnityConfigurationSection();
 
                         var defaultAliasDictionary = new Dictionary<string, Type>();
-                        foreach (var alias in sectionGroup.TypeAliases)
+                        foreach (var alias in section.TypeAliases)
                         {
                             defaultAliasDictionary.Add(alias.Alias.ToLower(CultureInfo.InvariantCulture), Type.GetType(alias.TypeName));
                         }
 
                         _aliasMappings[string.Empty] = defaultAliasDictionary;
 
-                        foreach (var containerElement in sectionGroup.Containers)
+                        foreach (var containerElement in section.Containers)
                         {
                             // Validate that all types used by the container can be resolved.
                             ValidateContainerUnityTypes(containerElement);
 
                             // create and configure unity container for app tier
                             IUnityContainer container = new UnityContainer();
-                            sectionGroup.Configure(container, containerElement.Name);
-                            _unityContaners[containerElement.Name.ToLower(CultureInfo.InvariantCulture)] = container;
+                            section.Configure(container, containerElement.Name);
+                            _unityContainers[containerElement.Name.ToLower(CultureInfo.InvariantCulture)] = container;
 
                             var aliasesDictionary = new Dictionary<string, Type>();
 
@@ -80,7 +80,7 @@ namespace CommerceServerContrib.CrossTier.Helpers
             // ensure the unity container has been set up
             SetupUnityContainer();
 
-            return _unityContaners.TryGetValue(containerName.ToLower(CultureInfo.InvariantCulture), out container);
+            return _unityContainers.TryGetValue(containerName.ToLower(CultureInfo.InvariantCulture), out container);
         }
 
         /// <summary> Gets the unity configuration section </summary>
