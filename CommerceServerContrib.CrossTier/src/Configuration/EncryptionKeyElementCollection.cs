@@ -86,17 +86,17 @@ namespace CommerceServerContrib.CrossTier.Configuration
         /// <summary>
         /// Provides strongly typed access to the encryption key elements in the collection.
         /// </summary>
-        /// <param name="prop">The name of the element.</param>
+        /// <param name="name">The name of the element.</param>
         /// <returns>
         /// An {encryptionKey} configuration element.
         /// </returns>
-        public new EncryptionKeyElement this[ string prop ]
+        public new EncryptionKeyElement this[ string name ]
         {
             get
             {
                 // BaseGet searches by the key from GetElementKey, which is the child's Name; an
                 // unknown name yields null rather than an exception.
-                return BaseGet( prop ) as EncryptionKeyElement;
+                return BaseGet( name ) as EncryptionKeyElement;
             }
         }
 

@@ -41,17 +41,17 @@ namespace CommerceServerContrib.CrossTier.Configuration
         /// <summary>
         /// Provides strongly typed access to the encryption key elements in the collection.
         /// </summary>
-        /// <param name="prop">The name of the element.</param>
+        /// <param name="name">The name of the element.</param>
         /// <returns>
         /// An {encryptionKey} configuration element.
         /// </returns>
-        public new EncryptionKeyElementCollection this[ string prop ]
+        public new EncryptionKeyElementCollection this[ string name ]
         {
             get
             {
                 // Returns the whole group for the given name, or null when no group has that name;
                 // a single key is then read through the group's own indexer.
-                return BaseGet( prop ) as EncryptionKeyElementCollection;
+                return BaseGet( name ) as EncryptionKeyElementCollection;
             }
         }
 
