@@ -1,6 +1,6 @@
 namespace CommerceServerContrib.CrossTier.Helpers
 {
-    /// <summary> GetUnityContainerNameness </summary>
+    /// <summary> Names the Unity container to resolve from. </summary>
     /// <returns> Unity container name </returns>
     public delegate string GetUnityContainerName();
 }
