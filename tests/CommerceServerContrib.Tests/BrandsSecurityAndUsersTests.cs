@@ -11,14 +11,14 @@ namespace CommerceServerContrib.Tests
     using Xunit;
 
     /// <summary>
-    /// Area 1 of the web library (service location, brands, settings, resources, security, users), through the
+    /// The web library's service location, brands, settings, resources, security and users, through the
     /// example site hosted in process.
     /// </summary>
-    public class WebArea1Tests : IClassFixture<SiteHost>
+    public class BrandsSecurityAndUsersTests : IClassFixture<SiteHost>
     {
         private readonly SiteHost _site;
 
-        public WebArea1Tests(SiteHost site)
+        public BrandsSecurityAndUsersTests(SiteHost site)
         {
             _site = site;
             _site.Cookies.Clear();

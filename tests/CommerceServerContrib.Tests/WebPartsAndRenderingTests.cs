@@ -12,15 +12,15 @@ namespace CommerceServerContrib.Tests
     using Xunit;
 
     /// <summary>
-    /// Area 2 of the web library (controllers, request templates, web parts, rendering), through the example
+    /// The web library's controllers, request templates, web parts and rendering, through the example
     /// site hosted in process: Catalog.aspx lists the catalog items of the category in its URL four ways.
     /// The site reads its data folder from COMMERCESERVER_DATA when set, so these tests share that collection.
     /// </summary>
-    public class WebArea2Tests : IClassFixture<SiteHost>
+    public class WebPartsAndRenderingTests : IClassFixture<SiteHost>
     {
         private readonly SiteHost _site;
 
-        public WebArea2Tests(SiteHost site)
+        public WebPartsAndRenderingTests(SiteHost site)
         {
             _site = site;
         }

@@ -17,16 +17,16 @@ namespace CommerceServerContrib.Tests
     using Xunit;
 
     /// <summary>
-    /// Area 3 of the web library (controls, HTML helpers, editor parts, attributes), through the example site
+    /// The web library's controls, HTML helpers, editor parts and attributes, through the example site
     /// hosted in process.
     /// </summary>
-    public class WebArea3Tests : IClassFixture<SiteHost>
+    public class ControlsHtmlAndEditorPartsTests : IClassFixture<SiteHost>
     {
         private const string CatalogController = "CommerceServerContrib.CrossTier.Interfaces.Controllers.ICatalogController";
 
         private readonly SiteHost _site;
 
-        public WebArea3Tests(SiteHost site)
+        public ControlsHtmlAndEditorPartsTests(SiteHost site)
         {
             _site = site;
             _site.Cookies.Clear();
