@@ -17,7 +17,7 @@ namespace CommerceServerContrib.Web
     /// </summary>
     public class Html : IRenderExtensionObjectProvider
     {
-        private const string SchemeHostSeperator = "://";
+        private const string SchemeHostSeparator = "://";
         private const string AspxPageType = ".aspx";
 
         /// <summary>
@@ -617,11 +617,11 @@ namespace CommerceServerContrib.Web
         /// <returns>Modified URL.</returns>
         public string SwitchUrlHost(string url, string newHost)
         {
-            // Strip SchemeHostSeperator characters before attempting to Uri.  Other schemes we aren't concerned with.
-            if (url.IndexOf(SchemeHostSeperator, StringComparison.OrdinalIgnoreCase) > -1)
+            // Strip SchemeHostSeparator characters before attempting to Uri.  Other schemes we aren't concerned with.
+            if (url.IndexOf(SchemeHostSeparator, StringComparison.OrdinalIgnoreCase) > -1)
             {
                 Uri uri = new Uri(url, UriKind.RelativeOrAbsolute);
-                string hostUrl = uri.Scheme + SchemeHostSeperator + uri.Host;
+                string hostUrl = uri.Scheme + SchemeHostSeparator + uri.Host;
 
                 if (uri.Port != 80 && uri.Port != 443)
                 {
