@@ -119,7 +119,7 @@ namespace CommerceServerContrib.Web
         {
             // The culture is read from the current site context on every call, so the same key can
             // return different text for different requests.
-            return Get(location, key, ((ISiteContext)PresentationServiceLocator.Current.SiteContext).UICulture);
+            return Get(location, key, PresentationServiceLocator.Current.SiteContext.UICulture);
         }
 
         /// <summary>

@@ -248,7 +248,7 @@ namespace CommerceServerContrib.Web
 
     private void SetupMainSelectorControls(HtmlTable controlTable)
     {
-      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
       _validationServiceDropDown = new DropDownList { ID = "validationServiceDropDown", AutoPostBack = true };
       _validationServiceDropDown.SelectedIndexChanged += ValidationServiceDropDownSelectedIndexChanged;
@@ -283,7 +283,7 @@ namespace CommerceServerContrib.Web
 
     private void SetupParameterSelectionControls(HtmlTable controlTable)
     {
-      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
       _parameterSettingType = new DropDownList { ID = "parameterSettingType", AutoPostBack = true };
       _parameterSettingType.SelectedIndexChanged += ParameterSettingTypeSelectedIndexChanged;
@@ -322,7 +322,7 @@ namespace CommerceServerContrib.Web
 
     private void SetupSortSelectionControls(HtmlTable controlTable)
     {
-      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
       controlTable.Rows.Add(UIHelper.CreateControlRow(new Label { Text = "&nbsp;" }, string.Empty));
 
@@ -451,7 +451,7 @@ namespace CommerceServerContrib.Web
 
     private void RenderExistingParametersTable(HtmlTable controlTable)
     {
-      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
       if (_existingParameterTable == null)
       {
@@ -490,7 +490,7 @@ namespace CommerceServerContrib.Web
 
       if (!string.IsNullOrEmpty(parameterSettings))
       {
-        CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+        CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
         List<ParameterSelection> selections = SerializationHelper.Deserialize<List<ParameterSelection>>(parameterSettings, "xml");
 
@@ -679,7 +679,7 @@ namespace CommerceServerContrib.Web
 
       ClearErrors();
 
-      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture as CultureInfo;
+      CultureInfo culture = PresentationServiceLocator.Current.SiteContext.UICulture;
 
       if (string.IsNullOrEmpty(parameterId))
       {
