@@ -605,11 +605,11 @@ namespace CommerceServerContrib.Web
     private void DeleteSettingClick(object sender, System.EventArgs e)
     {
       Button button = (Button)sender;
-      string paramenterId = button.CommandName;
+      string parameterId = button.CommandName;
 
       List<ParameterSelection> existingParams = SerializationHelper.Deserialize<List<ParameterSelection>>(this.ParameterSettings, "xml");
 
-      ParameterSelection item = existingParams.Where(s => s.Id == paramenterId).FirstOrDefault();
+      ParameterSelection item = existingParams.Where(s => s.Id == parameterId).FirstOrDefault();
       existingParams.Remove(item);
 
       this.ParameterSettings = SerializationHelper.Serialize(existingParams, "xml");
@@ -821,11 +821,11 @@ namespace CommerceServerContrib.Web
 
         if (clientRequestTemplate != null && !string.IsNullOrEmpty(clientRequestTemplate.Id))
         {
-          IBaseController tcontroller = PresentationServiceLocator.Current.GetImplementation(controllerInstance.TypeReference) as IBaseController;
+          IBaseController controller = PresentationServiceLocator.Current.GetImplementation(controllerInstance.TypeReference) as IBaseController;
 
-          if (tcontroller != null)
+          if (controller != null)
           {
-            ServiceAdapterResponse<RequestTemplateParameterCollection> response = tcontroller.TemplateController.GetTemplateArguments(requestTemplateId);
+            ServiceAdapterResponse<RequestTemplateParameterCollection> response = controller.TemplateController.GetTemplateArguments(requestTemplateId);
             return response.Value;
           }
         }

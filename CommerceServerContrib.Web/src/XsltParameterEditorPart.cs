@@ -519,10 +519,10 @@ namespace CommerceServerContrib.Web
         private void DeleteSettingClick(object sender, EventArgs e)
         {
             Button deleteButton = (Button)sender;
-            string paramenterId = deleteButton.CommandName;
+            string parameterId = deleteButton.CommandName;
             List<ParameterSelection> parameterSelections = SerializationHelper.Deserialize<List<ParameterSelection>>(this.XsltParameterSettings, "xml");
 
-            ParameterSelection parameterSelectionToDelete = parameterSelections.Where(s => s.Id == paramenterId).FirstOrDefault();
+            ParameterSelection parameterSelectionToDelete = parameterSelections.Where(s => s.Id == parameterId).FirstOrDefault();
             parameterSelections.Remove(parameterSelectionToDelete);
             this.XsltParameterSettings = SerializationHelper.Serialize(parameterSelections, "xml");
             this.RenderExistingParametersTable(_outerTable);
