@@ -319,25 +319,25 @@ namespace CommerceServerContrib.Web
         /// Saves the Xslt parameter to the Xml string.
         /// </summary>
         /// <param name="xsltParameterSettings">The parameters that will be passed to a new Xslt process.</param>
-        /// <param name="xlstParameterId">The Id of the parameter.</param>
-        /// <param name="xlstParameterValue">The value of the parameter.</param>
+        /// <param name="xsltParameterId">The Id of the parameter.</param>
+        /// <param name="xsltParameterType">The type of the parameter.</param>
         /// <param name="xsltDefaultValue">The default value of the parameter.</param>
         /// <param name="parameterControl">The parameter control.</param>
         /// <returns>
         /// A serialized list of parameter settings for a new Xslt process; otherwise an empty string.
         /// </returns>
-        private string SaveXsltParameter(string xsltParameterSettings, string xlstParameterId, string xlstParameterValue, string xsltDefaultValue, Control parameterControl)
+        private string SaveXsltParameter(string xsltParameterSettings, string xsltParameterId, string xsltParameterType, string xsltDefaultValue, Control parameterControl)
         {
             bool success = true;
             ClearErrors();
 
-            if (string.IsNullOrEmpty(xlstParameterId))
+            if (string.IsNullOrEmpty(xsltParameterId))
             {
                 this.SetError(ResourceHelper.GetCommerceLive("XsltParameterEditorPart_ParameterNameRequired"));
                 success &= false;
             }
 
-            if (string.IsNullOrEmpty(xlstParameterValue))
+            if (string.IsNullOrEmpty(xsltParameterType))
             {
                 this.SetError(ResourceHelper.GetCommerceLive("XsltParameterEditorPart_ParameterTypeRequired"));
                 success &= false;
@@ -352,25 +352,25 @@ namespace CommerceServerContrib.Web
                     existingParameterSelections = SerializationHelper.Deserialize<List<ParameterSelection>>(xsltParameterSettings, "xml");
                 }
 
-                while (xlstParameterId.Contains("."))
+                while (xsltParameterId.Contains("."))
                 {
-                    xlstParameterId = xlstParameterId.Substring(xlstParameterId.IndexOf(".", StringComparison.OrdinalIgnoreCase) + 1);
+                    xsltParameterId = xsltParameterId.Substring(xsltParameterId.IndexOf(".", StringComparison.OrdinalIgnoreCase) + 1);
                 }
 
-                ParameterSelection parameterSelection = existingParameterSelections.Where(s => s.Id == xlstParameterId).FirstOrDefault();
+                ParameterSelection parameterSelection = existingParameterSelections.Where(s => s.Id == xsltParameterId).FirstOrDefault();
                 if (parameterSelection == null)
                 {
                     parameterSelection = new ParameterSelection();
                     existingParameterSelections.Add(parameterSelection);
                 }
 
-                parameterSelection.Id = xlstParameterId;
+                parameterSelection.Id = xsltParameterId;
 
-                // xlstParameterValue contains the full assembly information; this is what permits serialization/deserialization.
-                parameterSelection.SetType = xlstParameterValue;
+                // xsltParameterType contains the full assembly information; this is what permits serialization/deserialization.
+                parameterSelection.SetType = xsltParameterType;
                 parameterSelection.DefaultValue = xsltDefaultValue;
 
-                Type parameterTypeType = Type.GetType(xlstParameterValue);
+                Type parameterTypeType = Type.GetType(xsltParameterType);
                 IParameterType parameterTypeInstance = PresentationServiceLocator.Current.GetImplementation(parameterTypeType) as IParameterType;
                 if (parameterTypeInstance != null)
                 {
