@@ -74,8 +74,7 @@ namespace CommerceServerContrib.Web
         public string GetResource(string location, string key, CultureInfo cultureInfo)
         {
             var invariantCultureInfo = CultureInfo.InvariantCulture;
-            const string DefaultValue = ResourceNotFound;
-            var defaultValue = string.Format(invariantCultureInfo, DefaultValue, location, key);
+            var defaultValue = string.Format(invariantCultureInfo, ResourceNotFound, location, key);
 
             if (string.IsNullOrEmpty(location) || string.IsNullOrEmpty(key))
             {
@@ -261,8 +260,7 @@ namespace CommerceServerContrib.Web
                 });
             }
 
-            var returnValue = dictionary;
-            return returnValue;
+            return dictionary;
         }
     }
 }

@@ -160,8 +160,6 @@ namespace CommerceServerContrib.Web.Helpers
                 throw new MissingFieldException("encryptionKeys", encryptionKeyName);
             }
 
-            string encryptionProviderType = provider.EncryptionProviderType;
-
             keys = provider.EncryptionKeys.Values.ToDictionary(x => x.Name.ToLowerInvariant(), x => x.Value);
 
             if (keys.Count == 0)
@@ -170,7 +168,7 @@ namespace CommerceServerContrib.Web.Helpers
             }
 
             var encryptionProvider = PresentationServiceLocator.Current.EncryptionProviders
-                .Find(x => x.ToString().Contains(encryptionProviderType));
+                .Find(x => x.ToString().Contains(provider.EncryptionProviderType));
 
             if (encryptionProvider == null)
             {
