@@ -35,8 +35,8 @@ namespace CommerceServerContrib.Web
             {
                 using (RSACryptoServiceProvider provider = LoadProvider(keys, false))
                 {
-                    var encryptedBytes = Encoding.UTF8.GetBytes(valueToEncrypt);
-                    return Convert.ToBase64String(provider.Encrypt(encryptedBytes, false));
+                    var valueBytes = Encoding.UTF8.GetBytes(valueToEncrypt);
+                    return Convert.ToBase64String(provider.Encrypt(valueBytes, false));
                 }
             }          
         }
@@ -85,14 +85,14 @@ namespace CommerceServerContrib.Web
                 throw new CommerceLiveBaseException(EncryptionHelper.GetCurrentChannelName(), CLResources.RsaEncryptionProviderRequiredKeys);
             }
 
-            const int SecurityIndex = 1;
-            const int PersistIndex = 2;
+            const int RsaFullProviderType = 1;
+            const int KeyNamePosition = 2;
 
             const string ProviderName = "Microsoft Enhanced Cryptographic Provider v1.0";
             const string ContainerName = "Profile Key Manager";
 
             // Use CspParameters with RSACryptoServiceProvider to enable use of PublicOnly keys
-            var csp = new CspParameters(SecurityIndex, ProviderName, ContainerName);
+            var csp = new CspParameters(RsaFullProviderType, ProviderName, ContainerName);
             var rsa = new RSACryptoServiceProvider(2048, csp) { PersistKeyInCsp = false };
 
             byte[] keyBlob;
@@ -101,7 +101,7 @@ namespace CommerceServerContrib.Web
             if (key.StartsWith("registry:", StringComparison.OrdinalIgnoreCase))
             {
                 string registryPath = key.Substring("registry:".Length);
-                string keyName = key.Split(new[] { ',' })[PersistIndex - 1];
+                string keyName = key.Split(new[] { ',' })[KeyNamePosition - 1];
                 registryPath = registryPath.Replace("," + keyName, string.Empty);
                 keyBlob = EncryptionHelper.GetKeyFromRegistry(registryPath, keyName);
             }
