@@ -40,11 +40,11 @@ namespace CommerceServerContrib.Web
         private static string _registeredCookieName;
         private static string _registeredNonSecuredCookieName;
         private static bool _registeredValidateIdentity;
-        private static string _secureEncryptionKey;
-        private static string _nonSecureEncryptionKey;
+        private static string _secureEncryptionKeyName;
+        private static string _nonSecureEncryptionKeyName;
         private static UserCookieSslMode _sslMode;
 
-        private static readonly List<string> WindowsAutenticationTypes =
+        private static readonly List<string> WindowsAuthenticationTypes =
             new List<string>(4) { "ntlm", "negotiate", "kerberos", "wdigest" };
 
         #endregion Private fields
@@ -94,7 +94,7 @@ namespace CommerceServerContrib.Web
         public static void IssueRegisteredCookie(string userId, string userEmail, string userName, string authenticationType)
         {
             var isWindowsIdentity = !string.IsNullOrEmpty(authenticationType) &&
-                                    WindowsAutenticationTypes.Contains(authenticationType.ToLowerInvariant());
+                                    WindowsAuthenticationTypes.Contains(authenticationType.ToLowerInvariant());
 
             IssueRegisteredCookie(userId, userEmail, userName, authenticationType, isWindowsIdentity);
         }
@@ -399,8 +399,8 @@ namespace CommerceServerContrib.Web
                 ExpirationDate = issueDate.Add(timeout ?? TimeSpan.Zero)
             };
             string protectedValue = requireSsl
-                ? EncryptionHelper.Encrypt(SerializationHelper.Serialize(cookie, "xml"), _secureEncryptionKey)
-                : EncryptionHelper.Encrypt(SerializationHelper.Serialize(cookie, "xml"), _nonSecureEncryptionKey);
+                ? EncryptionHelper.Encrypt(SerializationHelper.Serialize(cookie, "xml"), _secureEncryptionKeyName)
+                : EncryptionHelper.Encrypt(SerializationHelper.Serialize(cookie, "xml"), _nonSecureEncryptionKeyName);
             HttpCookie ccId = new HttpCookie(cookieName)
             {
                 Value = protectedValue,
@@ -458,10 +458,10 @@ namespace CommerceServerContrib.Web
             {
                 if (!string.IsNullOrEmpty(cookie.Value))
                 {
-                    string decryptedvalue = isSecure
-                        ? EncryptionHelper.Decrypt(cookie.Value, _secureEncryptionKey)
-                        : EncryptionHelper.Decrypt(cookie.Value, _nonSecureEncryptionKey);
-                    userCookie = SerializationHelper.Deserialize<UserCookie>(decryptedvalue, "xml");
+                    string decryptedValue = isSecure
+                        ? EncryptionHelper.Decrypt(cookie.Value, _secureEncryptionKeyName)
+                        : EncryptionHelper.Decrypt(cookie.Value, _nonSecureEncryptionKeyName);
+                    userCookie = SerializationHelper.Deserialize<UserCookie>(decryptedValue, "xml");
                 }
             }
             return userCookie;
@@ -565,8 +565,8 @@ namespace CommerceServerContrib.Web
                     _rememberMeCookieName = registeredUser.RememberMeCookieName;
                     _sslMode = registeredUser.SslMode;
                     _registeredValidateIdentity = registeredUser.ValidateIdentity;
-                    _secureEncryptionKey = registeredUser.SecureEncryptionKeyName;
-                    _nonSecureEncryptionKey = registeredUser.NonSecureEncryptionKeyName;
+                    _secureEncryptionKeyName = registeredUser.SecureEncryptionKeyName;
+                    _nonSecureEncryptionKeyName = registeredUser.NonSecureEncryptionKeyName;
                 }
 
                 _initialized = true;
