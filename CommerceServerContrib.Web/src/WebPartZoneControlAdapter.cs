@@ -35,8 +35,8 @@ namespace CommerceServerContrib.Web
                     // Get the current WebPartManager and check whether the current display
                     // mode is BrowseDisplayMode.
                     WebPartManager manager = WebPartManager.GetCurrentWebPartManager(Page);
-                    bool isBrowsing = !manager.DisplayMode.Equals(WebPartManager.BrowseDisplayMode);
-                    if (isBrowsing)
+                    bool isDesigning = !manager.DisplayMode.Equals(WebPartManager.BrowseDisplayMode);
+                    if (isDesigning)
                     {
                         base.Render(writer);
                     }
