@@ -157,9 +157,9 @@ namespace CommerceServerContrib.Web
             {
                 // Without a page to host the load, a new Page instance is created only to call
                 // LoadControl.
-                System.Web.UI.Page testPage = new System.Web.UI.Page();
+                System.Web.UI.Page page = new System.Web.UI.Page();
 
-                renderControl = testPage.LoadControl(filePath) as IBaseControl;
+                renderControl = page.LoadControl(filePath) as IBaseControl;
             }
             else
             {
