@@ -67,12 +67,12 @@ namespace CommerceServerContrib.Web
             {
                 if (response.Errors.Count == 0)
                 {
-                    response.Errors.Add(new ServiceAdapterErrorInfo { ErrorCode = "202" });
+                    response.Errors.Add(new ServiceAdapterErrorInfo { ErrorCode = CommerceLiveErrorCodes.BackEndRequestFailed });
                 }
                 else
                 {
-                    ServiceAdapterErrorInfo systemError = response.Errors.Find(x => string.Equals(x.ErrorCode, "207", StringComparison.OrdinalIgnoreCase));
-                    if (systemError != null)
+                    ServiceAdapterErrorInfo flowIdMismatch = response.Errors.Find(x => string.Equals(x.ErrorCode, CommerceLiveErrorCodes.CheckoutFlowIdMismatch, StringComparison.OrdinalIgnoreCase));
+                    if (flowIdMismatch != null)
                     {
                         string guid = Guid.NewGuid().ToString("B");
                         UserCookieHelper.IssueAnonymousCookie(guid);
