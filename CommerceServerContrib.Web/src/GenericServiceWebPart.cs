@@ -296,7 +296,7 @@ namespace CommerceServerContrib.Web
 					// The controller and request template fields have been filled out, proceed with processing the request with jquery
 
 					// WebPart object initialization
-					ControllerInstance schemaTypeNode = PresentationServiceLocator.Current.AvailableServices.Where(s => s.Id == ControllerId).FirstOrDefault();
+					ControllerInstance controller = PresentationServiceLocator.Current.AvailableServices.Where(s => s.Id == ControllerId).FirstOrDefault();
 
 					AllParameterValuesRetrieved = true;
 
@@ -323,10 +323,10 @@ namespace CommerceServerContrib.Web
 					}
 
 
-					if (AllParameterValuesRetrieved && schemaTypeNode != null)
+					if (AllParameterValuesRetrieved && controller != null)
 					{
 						// All parameter vales have been totally resolved, format the Ajax request Url 
-						PostBackLocation = "/services/" + schemaTypeNode.GroupId + "/" + RequestTemplateId;
+						PostBackLocation = "/services/" + controller.GroupId + "/" + RequestTemplateId;
 						if (!String.IsNullOrEmpty(XsltUri))
 						{
 							// This part may also have a specific XSLT that should be processed, take the file name of the XSLT only (w/o extension) first.
@@ -422,7 +422,7 @@ namespace CommerceServerContrib.Web
 
 			if (_controllerInstance != null)
 			{
-				validationRulesList = ((ServiceAdapterResponse<object>)_controllerInstance.TemplateController.GetTemplateValidationRules(ValidationRequestTemplateId)).Value;
+				validationRulesList = _controllerInstance.TemplateController.GetTemplateValidationRules(ValidationRequestTemplateId).Value;
 			}
 
 			// Serialize the rules in JSON format to be outputed to the view
@@ -440,12 +440,12 @@ namespace CommerceServerContrib.Web
 			if (!String.IsNullOrEmpty(ControllerId) && !String.IsNullOrEmpty(RequestTemplateId))
 			{
 				// Convention based service method find and execute
-				ControllerInstance schemaTypeNode = PresentationServiceLocator.Current.AvailableServices.Where(s => s.Id == ControllerId).FirstOrDefault();
-				if (schemaTypeNode != null)
+				ControllerInstance controller = PresentationServiceLocator.Current.AvailableServices.Where(s => s.Id == ControllerId).FirstOrDefault();
+				if (controller != null)
 				{
 
 					// found the controller that needs to be invoked for this request template, gets it methods.
-					ClientRequestTemplateCollection availableMethods = schemaTypeNode.Methods;
+					ClientRequestTemplateCollection availableMethods = controller.Methods;
 
 					// Find the method that we need to use based on the RequestTemplateId
 					ClientRequestTemplate method = availableMethods.Where(mi => mi.Id == RequestTemplateId).FirstOrDefault();
@@ -455,7 +455,7 @@ namespace CommerceServerContrib.Web
 					if (method != null && !String.IsNullOrEmpty(method.Id))
 					{
 						// retrieve the service instance
-						_controllerInstance = PresentationServiceLocator.Current.GetImplementation(schemaTypeNode.TypeReference) as IBaseController;
+						_controllerInstance = PresentationServiceLocator.Current.GetImplementation(controller.TypeReference) as IBaseController;
 
 						if (!IgnoreDesignTimeParameterConfiguration)
 						{
@@ -574,17 +574,17 @@ namespace CommerceServerContrib.Web
 			foreach (ParameterSelection parameter in parameterlist)
 			{
 				// Create a parameter type and invoke the GetParameterValue
-				IParameterType iPType;
-				iPType = PresentationServiceLocator.Current.GetImplementation(Type.GetType(parameter.SetType)) as IParameterType;
+				IParameterType parameterType;
+				parameterType = PresentationServiceLocator.Current.GetImplementation(Type.GetType(parameter.SetType)) as IParameterType;
 
 				// Determine the parameter type
-				if (iPType != null)
+				if (parameterType != null)
 				{
 					string paramVal;
 					try
 					{
 						// Get the parameter value
-						paramVal = Convert.ToString(iPType.GetParameterValue(parameter.ContextValue), CultureInfo.InvariantCulture);
+						paramVal = Convert.ToString(parameterType.GetParameterValue(parameter.ContextValue), CultureInfo.InvariantCulture);
 
 						// if the parameter value is empty, use the default
 						if (String.IsNullOrEmpty(paramVal))
@@ -632,12 +632,12 @@ namespace CommerceServerContrib.Web
 					// add the sort parameter values
 					if (param.ConfigurationType == SortConfiguration.Static)
 					{
-						RequestTemplateParameter rtm = new RequestTemplateParameter
+						RequestTemplateParameter sortParameter = new RequestTemplateParameter
 						{
 							Key = param.ParameterId,
 							Value = param.Order
 						};
-						parameters.Add(rtm);
+						parameters.Add(sortParameter);
 					}
 					else if (param.ConfigurationType == SortConfiguration.Dynamic)
 					{
@@ -648,12 +648,12 @@ namespace CommerceServerContrib.Web
 						{
 							try
 							{
-								RequestTemplateParameter rtm2 = new RequestTemplateParameter
+								RequestTemplateParameter sortParameter = new RequestTemplateParameter
 								{
 									Key = parameterIdVariable,
 									Value = Enum.Parse(typeof(SortOrder), parameterOrderVariable)
 								};
-								parameters.Add(rtm2);
+								parameters.Add(sortParameter);
 							}
 							catch (ArgumentException argExc)
 							{
