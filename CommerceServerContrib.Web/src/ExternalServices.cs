@@ -29,14 +29,13 @@ namespace CommerceServerContrib.Web
             {
                 foreach (RegisterElement registration in containerConfig.Registrations)
                 {
-                    Type t = Type.GetType(registration.TypeName);
-                    if (t.IsInterface)
+                    Type registeredType = Type.GetType(registration.TypeName);
+                    if (registeredType.IsInterface)
                     {
-                        Object[] implementInterfaces = t.FindInterfaces((TypeFilter)InterfaceFilter, typeof(IBaseController).ToString());
+                        Object[] implementInterfaces = registeredType.FindInterfaces(InterfaceFilter, typeof(IBaseController).ToString());
                         if (implementInterfaces.Length > 0)
                         {
-                            object obj = PresentationServiceLocator.Current.GetImplementation(t);
-                            IBaseController service = obj as IBaseController;
+                            IBaseController service = PresentationServiceLocator.Current.GetImplementation(registeredType) as IBaseController;
                             if (service != null)
                             {
                                 string serviceGroupId = service.GroupId;
@@ -46,13 +45,13 @@ namespace CommerceServerContrib.Web
                                     
                                 if (clientRequestTemplateCollection != null && clientRequestTemplateCollection.Count > 0)
                                 {
-                                    ControllerInstance ControllerInstance = new ControllerInstance();
-                                    ControllerInstance.Id = t.FullName;
-                                    ControllerInstance.GroupId = serviceGroupId;
-                                    ControllerInstance.FriendlyName = service.DisplayName;
-                                    ControllerInstance.TypeReference = t;
-                                    ControllerInstance.Methods = clientRequestTemplateCollection;
-                                    serviceList.Add(ControllerInstance);
+                                    ControllerInstance controllerInstance = new ControllerInstance();
+                                    controllerInstance.Id = registeredType.FullName;
+                                    controllerInstance.GroupId = serviceGroupId;
+                                    controllerInstance.FriendlyName = service.DisplayName;
+                                    controllerInstance.TypeReference = registeredType;
+                                    controllerInstance.Methods = clientRequestTemplateCollection;
+                                    serviceList.Add(controllerInstance);
                                 }
                             }
                         }
