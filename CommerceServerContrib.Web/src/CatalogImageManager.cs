@@ -60,9 +60,9 @@ namespace CommerceServerContrib.Web
         private const string SizeSQualifier = "_s";
 
         /// <summary>
-        /// String containing the file extension seperator.
+        /// String containing the file extension separator.
         /// </summary>
-        private const string FileExtensionSeperator = ".";
+        private const string FileExtensionSeparator = ".";
 
         /// <summary>
         /// The images xml root node.
@@ -100,7 +100,7 @@ namespace CommerceServerContrib.Web
         /// </summary>
         private string catalogDelimiter = "|";
 
-        public CatalogImageManager(string baseUrl, string catalogDelimited)
+        public CatalogImageManager(string baseUrl, string delimiter)
         {
             Uri parsedUrl;
             // Relative URLs are accepted as well as absolute ones. A null or unparsable baseUrl
@@ -115,11 +115,11 @@ namespace CommerceServerContrib.Web
             // The getter still returns the field initializer's value at this point, so a null
             // argument keeps "|". An empty string is stored as given, and Split then treats
             // whitespace as the separator.
-            CatalogImageDelimiter = catalogDelimited ?? CatalogImageDelimiter;
+            CatalogImageDelimiter = delimiter ?? CatalogImageDelimiter;
         }
 
-        public CatalogImageManager(string catalogDelimited)
-            : this(CdnHelper.GetBaseUrlForArea(CdnArea.CatalogCDN), catalogDelimited)
+        public CatalogImageManager(string delimiter)
+            : this(CdnHelper.GetBaseUrlForArea(CdnArea.CatalogCDN), delimiter)
         {
         }
 
@@ -395,7 +395,7 @@ namespace CommerceServerContrib.Web
             // The extension starts at the last dot, so "shoe.large.jpg" gives ".jpg", and size "m"
             // then gives "shoe.large_m.jpg". A name without a dot gets ".txt", which is not found
             // in the name, so the name stays unchanged.
-            return !string.IsNullOrEmpty(imageName) && imageName.Contains(FileExtensionSeperator) ? imageName.Substring(imageName.LastIndexOf(FileExtensionSeperator, StringComparison.OrdinalIgnoreCase)) : ".txt";
+            return !string.IsNullOrEmpty(imageName) && imageName.Contains(FileExtensionSeparator) ? imageName.Substring(imageName.LastIndexOf(FileExtensionSeparator, StringComparison.OrdinalIgnoreCase)) : ".txt";
         }
 
         /// <summary>
