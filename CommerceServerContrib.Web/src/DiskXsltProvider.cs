@@ -72,10 +72,10 @@ namespace CommerceServerContrib.Web
         public override Uri ResolveUri(Uri baseUri, string relativeUri)
         {
             // get full path from context
-            string xslt = GetFullPath(relativeUri);
+            string fullPath = GetFullPath(relativeUri);
 
             // Return with forced absolution for import and include support
-            return new Uri(xslt, UriKind.Absolute);
+            return new Uri(fullPath, UriKind.Absolute);
         }
 
         /// <summary>
