@@ -9,9 +9,9 @@ namespace CommerceServerContrib.Web
     {
         public Control CreateEditorControl()
         {
-            var queryStringTextbox = new TextBox() 
+            var cookieValueTextbox = new TextBox() 
                                                    {ID = "cookieValueTextbox"};
-            return queryStringTextbox;
+            return cookieValueTextbox;
         }
 
         public object GetParameterValue(string contextValue)
