@@ -110,10 +110,10 @@ namespace CommerceServerContrib.Web
                     var authCookie = System.Web.HttpContext.Current.Request.Cookies.Get(FormsAuthentication.FormsCookieName);
                     if (authCookie != null && authCookie.Value != null)
                     {
-                        FormsAuthenticationTicket formsIdentity = FormsAuthentication.Decrypt(authCookie.Value);
-                        if (formsIdentity != null && !formsIdentity.Expired)
+                        FormsAuthenticationTicket ticket = FormsAuthentication.Decrypt(authCookie.Value);
+                        if (ticket != null && !ticket.Expired)
                         {
-                            return string.Equals(userCookie.User.Email, formsIdentity.Name, StringComparison.OrdinalIgnoreCase);
+                            return string.Equals(userCookie.User.Email, ticket.Name, StringComparison.OrdinalIgnoreCase);
                         }
                     }
                 }
