@@ -32,8 +32,8 @@ namespace CommerceServerContrib.Web
 				string baseUrl = CdnHelper.GetBaseUrlForArea(CdnArea.ScriptCDN);
 
 				// Registers the global js variable for asynchronous calls to use the CDN enabled URL through javascript.
-				string cdnUrl = string.Format(CultureInfo.InvariantCulture, ScriptCdnUrl, baseUrl);
-				ScriptManager.RegisterClientScriptBlock(this, typeof(CommerceLiveScriptManager), ScriptCdnUrlKey, cdnUrl, true);
+				string script = string.Format(CultureInfo.InvariantCulture, ScriptCdnUrl, baseUrl);
+				ScriptManager.RegisterClientScriptBlock(this, typeof(CommerceLiveScriptManager), ScriptCdnUrlKey, script, true);
 			}
         }
 
