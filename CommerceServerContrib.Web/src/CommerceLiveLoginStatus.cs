@@ -23,16 +23,16 @@ namespace CommerceServerContrib.Web
             base.OnPreRender(e);
 
             // have to determine LoggedIn programatically b/c property is internal
-            bool isLoggedin = false;
+            bool isLoggedIn = false;
             if (PresentationServiceLocator.Current.SiteContext.User != null)
             {
-                isLoggedin = !String.IsNullOrEmpty(PresentationServiceLocator.Current.SiteContext.User.Name);
+                isLoggedIn = !String.IsNullOrEmpty(PresentationServiceLocator.Current.SiteContext.User.Name);
             }
 
             Type loginStatusType = typeof(LoginStatus);
             // Mono's LoginStatus has no LoggedIn: it follows the request's forms identity itself.
             if (loginStatusType.GetProperty("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic) != null)
-                loginStatusType.InvokeMember("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, null, this, new object[] { isLoggedin }, CultureInfo.CurrentCulture);
+                loginStatusType.InvokeMember("LoggedIn", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, null, this, new object[] { isLoggedIn }, CultureInfo.CurrentCulture);
         }
 
         /// <summary>OnLoggedOut</summary>
