@@ -407,13 +407,13 @@ namespace CommerceServerContrib.Web
         {
             // The provider comes from the service locator, and when none is registered, the
             // query-string picker and parameter table are not added at all.
-            var queryStrings = PresentationServiceLocator.Current.GetImplementation<IQueryStringProvider>();
+            var queryStringProvider = PresentationServiceLocator.Current.GetImplementation<IQueryStringProvider>();
             // This culture code selects which localized description each dropdown item shows.
             var cultureCode = PresentationServiceLocator.Current.SiteContext.CultureUICode;
 
-            if (queryStrings != null)
+            if (queryStringProvider != null)
             {
-                Dictionary<string, QueryStringParameter> queryParams = queryStrings.GetQueryStrings();
+                Dictionary<string, QueryStringParameter> queryParams = queryStringProvider.GetQueryStrings();
                 // A null or empty parameter dictionary also leaves the picker out, so the panel
                 // then has only the basic fields.
                 if (queryParams != null && queryParams.Count > 0)
