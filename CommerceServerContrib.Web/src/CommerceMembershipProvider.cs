@@ -217,9 +217,9 @@ namespace CommerceServerContrib.Web
                 var digit = NextSecureInt(0, 10).ToString(
                     CultureInfo.InvariantCulture);
                 var upper = char.ConvertFromUtf32(
-                    NextSecureInt((int)'A', (int)'Z' + 1));
+                    NextSecureInt('A', 'Z' + 1));
                 var lower = char.ConvertFromUtf32(
-                    NextSecureInt((int)'a', (int)'z' + 1));
+                    NextSecureInt('a', 'z' + 1));
                 newPassword += (digit + upper + lower);
             }
 
