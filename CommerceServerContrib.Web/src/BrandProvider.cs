@@ -30,8 +30,7 @@ namespace CommerceServerContrib.Web
                 Initialize();
                 // No per-request selection happens in this class: the active brand is the
                 // configured default brand.
-                Brand brand = GetDefaultBrand();
-                return brand;
+                return GetDefaultBrand();
             }
         }
 
