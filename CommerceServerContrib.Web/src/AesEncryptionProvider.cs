@@ -47,8 +47,8 @@ namespace CommerceServerContrib.Web
                                 byte[] bytesToEncrypt = new UTF8Encoding().GetBytes(valueToEncrypt);
                                 streamWrite.Write(bytesToEncrypt, 0, bytesToEncrypt.Length);
                                 streamWrite.FlushFinalBlock();
-                                string iVBase64 = Convert.ToBase64String(aes.IV);
-                                return iVBase64.Length.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, '0') + iVBase64 + Convert.ToBase64String(stream.ToArray());
+                                string ivBase64 = Convert.ToBase64String(aes.IV);
+                                return ivBase64.Length.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, '0') + ivBase64 + Convert.ToBase64String(stream.ToArray());
                             }
                         }
                     }
