@@ -569,9 +569,9 @@ namespace CommerceServerContrib.Web
 				return parameters;
 			}
 
-			IList<ParameterSelection> parameterlist = SerializationHelper.Deserialize<List<ParameterSelection>>(ParameterSettings, "xml");
+			IList<ParameterSelection> parameterList = SerializationHelper.Deserialize<List<ParameterSelection>>(ParameterSettings, "xml");
 
-			foreach (ParameterSelection parameter in parameterlist)
+			foreach (ParameterSelection parameter in parameterList)
 			{
 				// Create a parameter type and invoke the GetParameterValue
 				IParameterType parameterType;
