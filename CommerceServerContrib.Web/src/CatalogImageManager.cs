@@ -100,7 +100,7 @@ namespace CommerceServerContrib.Web
         /// </summary>
         private string catalogDelimiter = "|";
 
-        public CatalogImageManager(string baseUrl, string delimiter)
+        public CatalogImageManager(string baseUrl, string catalogDelimited)
         {
             Uri parsedUrl;
             // Relative URLs are accepted as well as absolute ones. A null or unparsable baseUrl
@@ -115,11 +115,11 @@ namespace CommerceServerContrib.Web
             // The getter still returns the field initializer's value at this point, so a null
             // argument keeps "|". An empty string is stored as given, and Split then treats
             // whitespace as the separator.
-            CatalogImageDelimiter = delimiter ?? CatalogImageDelimiter;
+            CatalogImageDelimiter = catalogDelimited ?? CatalogImageDelimiter;
         }
 
-        public CatalogImageManager(string delimiter)
-            : this(CdnHelper.GetBaseUrlForArea(CdnArea.CatalogCDN), delimiter)
+        public CatalogImageManager(string catalogDelimited)
+            : this(CdnHelper.GetBaseUrlForArea(CdnArea.CatalogCDN), catalogDelimited)
         {
         }
 
